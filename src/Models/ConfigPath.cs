@@ -1,0 +1,7 @@
+namespace Koi.Models
+{
+    public static class configPath
+    {
+        public static string PathApp { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Koi.Models.Entidades
+{
+    public class MembroGraficoParsed
+    {
+        public string name { get; set; }
+    }
+}

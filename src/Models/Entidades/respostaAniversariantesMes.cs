@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace Koi.Models.Entidades
+{
+    class respostaAniversariantesMes
+    {
+        public List<Aniversariante> responseMes { get; set; }
+    }
+}

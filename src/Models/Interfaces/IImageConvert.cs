@@ -1,0 +1,7 @@
+namespace Koi.Models.Interfaces
+{
+    public interface IImageConvert
+    {
+        byte[] getByteArrayFromImage(string path);
+    }
+}

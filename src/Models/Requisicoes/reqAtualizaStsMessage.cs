@@ -1,0 +1,10 @@
+namespace Koi.Models.Requisicoes
+{
+    class reqAtualizaStsMessage
+    {
+        public string baseUsed { get; set; }
+        public string token { get; set; }
+        public string _id_Celula { get; set; }
+        public string _id_Message { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace Koi.Models.Requisicoes
+{
+    class reqGetAllIgrejas
+    {
+    }
+}

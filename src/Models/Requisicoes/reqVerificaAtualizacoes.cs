@@ -1,0 +1,7 @@
+namespace Koi.Models.Requisicoes
+{
+    class reqVerificaAtualizacoes
+    {
+        public string version { get; set; }
+    }
+}

@@ -1,0 +1,184 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Net.Http;
+using System.Text;
+using System.Threading.Tasks;
+
+using Koi.Data;
+using Koi.Views.Celula;
+
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace Koi
+{
+public partial class RelatorioCelulaPreenche : ContentPage
+{
+    HttpClient _cliente = new HttpClient();
+    public ObservableCollection<CelulasToListRelatorios> _celulas = new ObservableCollection<CelulasToListRelatorios>();
+    private const string URL = "http://203.0.113.10/relatorio/relatoriosPendentesApp";
+    string token, baseUsed;
+    bool isLogout, isCarregado;
+    CelulasToListRelatorios celulaSelected;
+
+
+    public RelatorioCelulaPreenche()
+    {
+        InitializeComponent();
+    }
+
+	async void Handle_ItemTapped(object sender, Xamarin.Forms.ItemTappedEventArgs e)
+	{
+
+        celulaSelected = (CelulasToListRelatorios)e.Item;
+        this.IsBusy = true;
+        try
+        {
+            await Navigation.PushAsync(new RelatorioToPreencher(id_celula: celulaSelected._id));
+        }
+        catch (Exception ex) {
+            await DisplayAlert("Falha em abrir o relatório", "Por favor verifique sua conexão e tente novamente", "Ok");
+        }
+        this.IsBusy = false;
+	}
+
+    private IEnumerable<CelulasToListRelatorios> getAllCelulas(string seachText = null)
+    {
+        if (!string.IsNullOrWhiteSpace(seachText))
+        {
+            return _celulas.Where(c => c.name.StartsWith(seachText));
+        }
+        return _celulas;
+    }
+
+    protected async override void OnAppearing()
+    {
+        try
+        {
+            carregaVariaveis();
+            await carregaCelulas();
+        }
+        catch (Exception e) {
+            await DisplayAlert("Falha em carregar os relatórios", "Verifique sua conexão.", "Ok");
+            Navigation.RemovePage(this);
+        }
+    }
+
+    async void OnDoSomethingLong()
+    {
+        if (!this.IsBusy)
+        {
+            try
+            {
+                this.IsBusy = true;
+                await Task.Run(() =>
+                {
+                    Navigation.PushAsync(new RelatorioToPreencher(id_celula: celulaSelected._id));
+                });
+            }
+            finally
+            {
+                this.IsBusy = false;
+            }
+        }
+    }
+
+    void carregaVariaveis() {
+        isLogout = Application.Current.Properties["isLogoutR"].ToString().Equals("true");
+        token = Application.Current.Properties["token"].ToString();
+        baseUsed = Application.Current.Properties["baseUsed"].ToString();
+    }
+
+    async Task carregaCelulas()
+    {
+        Application.Current.Properties["alteracao"] = "";
+        await Application.Current.SavePropertiesAsync();
+
+        if (isLogout) {
+            isCarregado = false;
+            Application.Current.Properties["isLogoutR"] = "false";
+            await Application.Current.SavePropertiesAsync();
+        }
+        if (!isCarregado) {
+            IsBusy = true;
+            var _vals = new reqBasaToken() { baseUsed = baseUsed, token = token };
+            var json = JsonConvert.SerializeObject(_vals);
+
+            var httpRequestMessage = new HttpRequestMessage(HttpMethod.Post, URL);
+            httpRequestMessage.Content = new StringContent(json, Encoding.UTF8, "application/json");
+			var reqs = await _cliente.SendAsync(httpRequestMessage);
+
+            var result = await reqs.Content.ReadAsStringAsync();
+
+            var jArray = JObject.Parse(result)["response"].Children();
+            _celulas = new ObservableCollection<CelulasToListRelatorios>();
+                foreach (JToken var in jArray)
+                {
+                    var celula = var.ToObject<CelulasToListRelatorios>();
+                    if (!"".Equals(celula.uri_img_logo))
+                    {
+                        var url = new UriImageSource { Uri = new Uri(celula.uri_img_logo) };
+                        url.CachingEnabled = false;
+                        celula.ParsedurILogo = url;
+                    }
+                    else
+                    {
+                        ImageSource incorrectImage = "defaultImgMinhaCelula.png";
+                        celula.ParsedurILogo = incorrectImage;
+                    }
+                    if (celula.sts_Relatorio)
+                    {
+                        celula.statusRelatorioDs = "Relatório Entregue";
+                        celula.statusRelatorioUri = "relatorioEnviadoIcon.png";
+                    }
+                    else {
+                        celula.statusRelatorioDs = "Relatório não Entregue";
+                        celula.statusRelatorioUri = "relatorioNaoEnviadoIcon.png";
+                    }
+
+                    _celulas.Add(celula);
+                }
+            ListCelulas.ItemsSource = _celulas;
+            IsBusy = false;
+            isCarregado = true;
+        }
+        return;
+    }
+
+    async void PerfilClicked(object sender, EventArgs e)
+    {
+        var action = await DisplayActionSheet("Menu", "Cancelar", null, "Perfil", "Sair");
+        switch (action)
+        {
+            case "Perfil":
+                await Navigation.PushModalAsync(new Koi.Views.Perfil.PerfilPage());
+                break;
+            case "Sair":
+                await Navigation.PushModalAsync(new login(true));
+
+
+                // Permanece aqui nesta página porque pode ser necessário recarregar as células.
+                isCarregado = false;
+                break;
+
+        }
+    }
+
+    void SearchBar_TextChanged(object sender, TextChangedEventArgs e)
+    {
+        ListCelulas.ItemsSource = getAllCelulas(e.NewTextValue.ToUpper());
+    }
+
+    async void ListCelulas_Refreshing(object sender, EventArgs e)
+    {
+        isCarregado = false;
+        await carregaCelulas();
+        ListCelulas.EndRefresh();
+    }
+}
+}

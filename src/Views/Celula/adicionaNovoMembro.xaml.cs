@@ -1,0 +1,97 @@
+using System;
+using System.Collections.Generic;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using Koi.ViewModels;
+using Koi.Models.Util;
+using Koi.Models.Requisicoes;
+
+namespace Koi.Views.Celula
+{
+	[XamlCompilation (XamlCompilationOptions.Compile)]
+	public partial class adicionaNovoMembro : ContentPage
+	{
+		private string token, baseUsed, idCelula;
+		private bool isCadastrando;
+
+		public adicionaNovoMembro (string idCelula)
+		{
+			InitializeComponent ();
+			this.idCelula = idCelula;
+			inicializaVariaveis ();
+		}
+
+		public void inicializaVariaveis ()
+		{
+			token = Application.Current.Properties ["token"].ToString ();
+			baseUsed = Application.Current.Properties ["baseUsed"].ToString ();
+			estadoCivil.ItemsSource = new List<string> { "Solteiro", "Casado" };
+			estadoCivil.SelectedIndex = 0;
+			sexo.ItemsSource = new List<string> { "Masculino", "Feminino" };
+			sexo.SelectedIndex = 0;
+		}
+
+		void cadastraMembro (object sender, EventArgs e)
+		{
+			try 
+			{
+				if (!isCadastrando) 
+				{
+					cadastraMembro ();
+				}
+			}
+			catch (Exception)
+			{
+				DisplayAlert ("Erro", "Não foi possível cadastrar o membro tente novamente mais tarde", "Ok");
+			}
+		
+		}
+
+		async public void cadastraMembro ()
+		{
+			isCadastrando = true;
+			if (name.Text == null || "".Equals (name.Text)) {
+				await DisplayAlert ("Atenção", "Você não escreveu um nome para o membro.", "Ok");
+				isCadastrando = false;
+			} else {
+				var name_tmp = name.Text.ToUpper ();
+				var telefone_tmp = telefone.Text;
+				var email_tmp = email.Text;
+				var data_nasc_tmp = data_Nasc.Date;
+				var encontro_tmp = encontro.IsToggled;
+				var batizado_tmp = batizado.IsToggled;
+				var estcivil_tmp = estadoCivil.SelectedIndex;
+				string sexo_tmp;
+				if (sexo.SelectedIndex == 0) {
+					sexo_tmp = "M";
+				} else {
+					sexo_tmp = "F";
+				}
+
+				var myMemb = new reqAdicionaMembro {
+					_id_Celula = this.idCelula,
+					baseUsed = this.baseUsed,
+					sexo = sexo_tmp,
+					estCivil = estcivil_tmp,
+					token = this.token,
+					name = name_tmp,
+					telefone = telefone_tmp,
+					batizado = batizado_tmp,
+					encontro = encontro_tmp,
+					data_Nasc = data_nasc_tmp,
+					email = email_tmp
+				};
+
+				var manager = new RequisitionManager ("http://203.0.113.10/membro/insereMembroApp", myMemb);
+				var json = await manager.postReq ();
+
+				if (json ["success"].ToObject<bool> ()) {
+					await DisplayAlert ("Sucesso", "Membro adicionado com sucesso", "Ok");
+					Navigation.RemovePage (this);
+				} else
+					await DisplayAlert ("Erro", "Não pode ser criado tente novamente mais tarde", "Ok");
+				isCadastrando = false;
+			}
+		}
+	}
+}

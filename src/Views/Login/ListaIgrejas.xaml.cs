@@ -1,0 +1,75 @@
+using System;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using Koi.Models.Util;
+using Koi.Models.Entidades;
+using System.Collections.ObjectModel;
+using Newtonsoft.Json.Linq;
+
+namespace Koi.Views.Login
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class ListaIgrejas : ContentPage
+    {
+        String token;
+        String baseUsed;
+        private ObservableCollection<IgrejaDB> _ListaIgrejas = new ObservableCollection<IgrejaDB>();
+
+
+        public ListaIgrejas()
+        {
+            InitializeComponent();   
+            inicializaVariaveis();
+        }
+
+        async void CadastrarIgreja(object sender, EventArgs e)
+        {
+            await Navigation.PushAsync(new Celula.CadastraIgreja());
+         
+        }
+
+        protected override void OnAppearing()
+        {
+            carregaCelulas();
+        }
+
+        public void inicializaVariaveis() {
+            token = Application.Current.Properties["token"].ToString();
+            baseUsed = Application.Current.Properties["baseUsed"].ToString();
+        }
+
+        private async void carregaCelulas()
+        {
+            reqBasaToken req = new reqBasaToken();
+            req.baseUsed = baseUsed;
+            req.token = token;
+            RequisitionManager manager = new RequisitionManager("http://203.0.113.10/igreja/consultaALL", req);
+            JObject result = await manager.postReq();
+            
+
+            if (result["success"].ToObject<Boolean>())
+            {
+                JEnumerable<JToken> response = result["response"].Children();
+                _ListaIgrejas.Clear();
+                foreach (JToken item in response)
+                {
+                    
+                    IgrejaDB igrejadummy = item.ToObject<IgrejaDB>();
+                    if (String.IsNullOrEmpty(igrejadummy.uri_img_logo))
+                    {
+                        igrejadummy.uri_img_logo = "logoIgrejaDef.png";
+                    }
+                    _ListaIgrejas.Add(igrejadummy);
+                }
+                ListIgrejas.ItemsSource = _ListaIgrejas;
+                ativictIndicator.IsRunning = false;
+                ativictIndicator.IsVisible = false;
+            }
+            else
+            {
+                ativictIndicator.IsRunning = false;
+                ativictIndicator.IsVisible = false;
+            }
+        }
+    }
+}
