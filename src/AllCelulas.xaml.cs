@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text;
 using System.Net.Http;
 using Newtonsoft.Json;
+using Koi.Models.Util;
 using Newtonsoft.Json.Linq;
 using Xamarin.Forms;
 using System.Collections.ObjectModel;
@@ -14,7 +15,7 @@ namespace Koi
 	public partial class AllCelulas : ContentPage, INotifyPropertyChanged
 	{
 
-		private const string URL = "http://203.0.113.10/celula/findCelulasSobLideranca";
+		private string URL = Models.configPath.UrlServidor + "/celula/findCelulasSobLideranca";
 
 		private HttpClient _cliente = new HttpClient();
 		public ObservableCollection<CelulasSobLideranca> _celulas = new ObservableCollection<CelulasSobLideranca>();

@@ -1,5 +1,4 @@
 using Xamarin.Forms;
-using Koi.Models.Dao;
 using Xamarin.Forms.Xaml;
 using ImageCircle.Forms.Plugin.Abstractions;
 using Koi.Models.Entidades;
@@ -39,7 +38,7 @@ namespace Koi
         private DateTime dateNow;
         private DateTime datacomeco, datacomeco1, datacomeco2, datacomeco3, datacomeco4;
 
-        private const string URLGetCelulaHub = "http://203.0.113.10/celula/getCelulaHub";
+        private string URLGetCelulaHub = Models.configPath.UrlServidor + "/celula/getCelulaHub";
 
         void easterEgg(object sender, EventArgs e) {
 
@@ -470,7 +469,7 @@ namespace Koi
 
             try
             {
-                RequisitionManager rm = new RequisitionManager("http://203.0.113.10/palavra/getPalavraCelula", req);
+                RequisitionManager rm = new RequisitionManager(Models.configPath.UrlServidor + "/palavra/getPalavraCelula", req);
 
                 JObject parsedReturn = await rm.postReq();
 
@@ -628,7 +627,7 @@ namespace Koi
 			req._id_Message = _id;
 			req.token = this.token;
 
-			RequisitionManager man = new RequisitionManager("http://203.0.113.10/message/delete", req);
+			RequisitionManager man = new RequisitionManager(Models.configPath.UrlServidor + "/message/delete", req);
 
 			JObject parsedRetorno = await man.postReq();
 

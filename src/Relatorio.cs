@@ -89,4 +89,10 @@ namespace Koi
         public string uriPresCelebracao { get; set; }
         public Celebracao celebracao { get; set; }
     }
+
+    public class Visitante
+    {
+        public string nm_Visitante { get; set; }
+        public string tel_Visitante { get; set; }
+    }
 }

@@ -6,8 +6,8 @@ using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
 
-using Koi.Data;
 using Koi.Views.Celula;
+using Koi.Models.Util;
 
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -21,7 +21,7 @@ public partial class RelatorioCelulaPreenche : ContentPage
 {
     HttpClient _cliente = new HttpClient();
     public ObservableCollection<CelulasToListRelatorios> _celulas = new ObservableCollection<CelulasToListRelatorios>();
-    private const string URL = "http://203.0.113.10/relatorio/relatoriosPendentesApp";
+    private string URL = Models.configPath.UrlServidor + "/relatorio/relatoriosPendentesApp";
     string token, baseUsed;
     bool isLogout, isCarregado;
     CelulasToListRelatorios celulaSelected;
@@ -39,7 +39,7 @@ public partial class RelatorioCelulaPreenche : ContentPage
         this.IsBusy = true;
         try
         {
-            await Navigation.PushAsync(new RelatorioToPreencher(id_celula: celulaSelected._id));
+            await Navigation.PushAsync(new RelatorioToPreencher(-1, idCelula: celulaSelected._id));
         }
         catch (Exception ex) {
             await DisplayAlert("Falha em abrir o relatório", "Por favor verifique sua conexão e tente novamente", "Ok");
@@ -78,7 +78,7 @@ public partial class RelatorioCelulaPreenche : ContentPage
                 this.IsBusy = true;
                 await Task.Run(() =>
                 {
-                    Navigation.PushAsync(new RelatorioToPreencher(id_celula: celulaSelected._id));
+                    Navigation.PushAsync(new RelatorioToPreencher(-1, idCelula: celulaSelected._id));
                 });
             }
             finally

@@ -41,9 +41,9 @@ namespace Koi
 		int indexMemb = 0;
 		int tipoAlteracao = 0;
 
-		private const string URLGetRelatorioByIdcelula = "http://203.0.113.10/relatorio/getRelatorioByCelula";
+		private string URLGetRelatorioByIdcelula = Models.configPath.UrlServidor + "/relatorio/getRelatorioByCelula";
 
-		private const string URLEnviaRelatorio = "http://203.0.113.10/relatorio/cadastra";
+		private string URLEnviaRelatorio = Models.configPath.UrlServidor + "/relatorio/cadastra";
 
 		private bool isJustifing;
 		private bool isRoll;

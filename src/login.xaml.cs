@@ -14,7 +14,7 @@ namespace Koi
 {
 public partial class login : ContentPage
 {
-    private const string URL = "http://203.0.113.10/authenticateApp";
+    private string URL = Models.configPath.UrlServidor + "/authenticateApp";
     HttpClient _cliente = new HttpClient();
     bool isLogout;
 

@@ -77,7 +77,7 @@ namespace Koi.Views.Aniversariantes
         async void getFacilitacao()
         {
 			var req = new Koi.Models.Util.reqBasaToken { baseUsed = this.baseUsed, token=this.token };
-			JObject obj1 = await new RequisitionManager("http://203.0.113.10/membro/getAniversariantes", req).postReq();
+			JObject obj1 = await new RequisitionManager(Models.configPath.UrlServidor + "/membro/getAniversariantes", req).postReq();
             var ret = obj1["success"].ToObject<bool>();
             var mes = obj1["mes"].ToObject< int >();
            

@@ -109,7 +109,7 @@ namespace Koi.Views.Celula
             string nameRede = this.entryNomeRede.Text;
             string nameLiderRede = entryNomeLiderRede.Text;
             reqCadIgrejaAndRede requesition = new reqCadIgrejaAndRede{baseUsed = baseUsed, nameIgreja = nameIgreja, nameRede = nameRede, namePastorIgreja = namePastorIgreja, nameLiderRede = nameLiderRede, token = token, isCadFull = useRedes, isLiderRede = isLiderRede, isLiderIgreja = isLiderIgreja, _id_User = _id_User};
-            var request = new RequisitionManager("http://203.0.113.10/user/createUserApp",requesition);
+            var request = new RequisitionManager(Models.configPath.UrlServidor + "/user/createUserApp",requesition);
             JObject parsedReturn = await request.postReq();
             if(parsedReturn["success"].ToObject<bool>() == true){
                 await DisplayAlert("Sucesso", "Congregação cadastrada com sucesso.", "Ok");

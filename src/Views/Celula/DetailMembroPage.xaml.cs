@@ -1,7 +1,6 @@
 using Koi.Models.Entidades;
 using Koi.Models.Requisicoes;
 using Koi.Models.Util;
-using Koi.Views.MenuPrincipal;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
@@ -80,7 +79,7 @@ namespace Koi.Views.Celula
                 _id = this.membro._id,
                 token = this.token
             };
-            RequisitionManager rm = new RequisitionManager("http://203.0.113.10/membro/consultaById", get);
+            RequisitionManager rm = new RequisitionManager(Models.configPath.UrlServidor + "/membro/consultaById", get);
 
             try
             {
@@ -112,7 +111,7 @@ namespace Koi.Views.Celula
                 _id_Membro = this.membro._id,
                 token = this.token
             };
-            RequisitionManager rm = new RequisitionManager("http://203.0.113.10/trilho/updateTrilhoMembro", get);
+            RequisitionManager rm = new RequisitionManager(Models.configPath.UrlServidor + "/trilho/updateTrilhoMembro", get);
 
             try
             {

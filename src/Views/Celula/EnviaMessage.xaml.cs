@@ -52,7 +52,7 @@ namespace Koi.Views.Celula
 
 
 
-            RequisitionManager requeri = new RequisitionManager("http://203.0.113.10/message/envia", reqJsonMensagem);
+            RequisitionManager requeri = new RequisitionManager(Models.configPath.UrlServidor + "/message/envia", reqJsonMensagem);
             JObject resultMobile = await requeri.postReq();
 
             if (resultMobile["success"].ToObject<bool>() == true)

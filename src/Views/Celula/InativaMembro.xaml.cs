@@ -52,7 +52,7 @@ namespace Koi.Views.Celula
                 motivoInativa = motivo
             };
             //Cria o objeto da requisicao
-            RequisitionManager requisition = new RequisitionManager("http://203.0.113.10/membro/inativaMembro", requisitionObj);
+            RequisitionManager requisition = new RequisitionManager(Models.configPath.UrlServidor + "/membro/inativaMembro", requisitionObj);
             //Manda a requisicao e guarda o JSON num objeto
             JObject requisitionAnswerObj = await requisition.postReq();
             //Verifica se a requisicao foi bem sucedida e retorna o valor

@@ -29,7 +29,7 @@ namespace Koi.Views.Celula
         string token;
         string baseUsed;
         string _id_Celula;
-        const string URLInsertImage = "https://203.0.113.10/celula/insertImage";
+        string URLInsertImage = Models.configPath.UrlServidor + "/celula/insertImage";
         bool isLoading;
         public bool IsLoading {
 		    get { return isLoading; }

@@ -75,7 +75,7 @@ namespace Koi.Views.Celula
                 token = this.token
             };
 
-            RequisitionManager r = new RequisitionManager("http://203.0.113.10/message/atualizaStatus", req);
+            RequisitionManager r = new RequisitionManager(Models.configPath.UrlServidor + "/message/atualizaStatus", req);
 
             try
             {

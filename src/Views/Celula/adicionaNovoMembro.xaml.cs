@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Koi.ViewModels;
 using Koi.Models.Util;
 using Koi.Models.Requisicoes;
 
@@ -82,7 +81,7 @@ namespace Koi.Views.Celula
 					email = email_tmp
 				};
 
-				var manager = new RequisitionManager ("http://203.0.113.10/membro/insereMembroApp", myMemb);
+				var manager = new RequisitionManager (Models.configPath.UrlServidor + "/membro/insereMembroApp", myMemb);
 				var json = await manager.postReq ();
 
 				if (json ["success"].ToObject<bool> ()) {

@@ -87,7 +87,7 @@ namespace Koi.Views.Celula
                 token = this.token
             };
 
-            var RequisitionManager = new RequisitionManager("http://203.0.113.10/message/delete", req);
+            var RequisitionManager = new RequisitionManager(Models.configPath.UrlServidor + "/message/delete", req);
             JObject jsonResult = await RequisitionManager.postReq();
 
 

@@ -4,7 +4,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Newtonsoft.Json.Linq;
 using Koi.Models;
-using Koi.Models.DAO;
 using System.Net.Http;
 using Koi.Models.Util;
 using Koi.Models.Entidades;
@@ -43,7 +42,7 @@ namespace Koi.Views.Celula
             };
 
 
-            RequisitionManager sm = new RequisitionManager("http://203.0.113.10/palavra/getPalavraCelula",req);
+            RequisitionManager sm = new RequisitionManager(Models.configPath.UrlServidor + "/palavra/getPalavraCelula",req);
             JObject j = await sm.postReq();
             if (j["success"].ToObject<bool>())
             {

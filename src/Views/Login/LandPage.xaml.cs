@@ -23,7 +23,7 @@ namespace Koi.Views.Login
             try
             {
                 string version = Xamarin.Forms.Application.Current.Properties["version"].ToString();
-                string uri = "http://203.0.113.10/verifyVersion";
+                string uri = Models.configPath.UrlServidor + "/verifyVersion";
                 //verifica no servidor se versão que o cliente possui é igual ou menor que o configurado no servidor
                 reqVerificaAtualizacoes requisicaoVersao = new reqVerificaAtualizacoes() { version = version};
                 RequisitionManager requisicao = new RequisitionManager(uri, requisicaoVersao);

@@ -43,7 +43,7 @@ namespace Koi.Views.Login
             reqBasaToken req = new reqBasaToken();
             req.baseUsed = baseUsed;
             req.token = token;
-            RequisitionManager manager = new RequisitionManager("http://203.0.113.10/igreja/consultaALL", req);
+            RequisitionManager manager = new RequisitionManager(Models.configPath.UrlServidor + "/igreja/consultaALL", req);
             JObject result = await manager.postReq();
             
 

@@ -82,7 +82,7 @@ namespace Koi.Views.Login
 					password = confirmPasswordGet
 				};
 
-				Models.Util.RequisitionManager reqmanager = new Models.Util.RequisitionManager ("http://203.0.113.10/user/createUserApp", novoUsuario);
+				Models.Util.RequisitionManager reqmanager = new Models.Util.RequisitionManager (Models.configPath.UrlServidor + "/user/createUserApp", novoUsuario);
 
 				JObject jresult = await reqmanager.postReq ();
 				JObject json = jresult;

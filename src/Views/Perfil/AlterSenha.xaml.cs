@@ -50,7 +50,7 @@ namespace Koi.Views.Perfil
                     token = token,
                     _id = _id_Membro
                 };
-                RequisitionManager reqManager = new RequisitionManager("https://203.0.113.10/user/alterData", req);
+                RequisitionManager reqManager = new RequisitionManager(Models.configPath.UrlServidor + "/user/alterData", req);
                 JObject ret = await reqManager.postReq();
 					bool success = ret["success"].ToObject<bool>();
 					String err = ret["message"].ToString();

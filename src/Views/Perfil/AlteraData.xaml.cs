@@ -68,7 +68,7 @@ namespace Koi.Views.Perfil
 
 			try
 			{
-				RequisitionManager requisitionManager = new RequisitionManager("http://203.0.113.10/user/alterData", reqAlterData);
+				RequisitionManager requisitionManager = new RequisitionManager(Models.configPath.UrlServidor + "/user/alterData", reqAlterData);
 				var jObjResult = await requisitionManager.postReq();
 
 				bool success = jObjResult["success"].ToObject<bool>();

@@ -4,13 +4,11 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Newtonsoft.Json;
 using Koi.Models;
-using Koi.Repositories;
 using Newtonsoft.Json.Linq;
 using Koi.Models.Requisicoes;
 using Koi.Models.Util;
 using Plugin.Media.Abstractions;
 using Plugin.Media;
-using Koi.Models.Mock;
 using Koi.Models.Util.Convert;
 using Koi.Models.Interfaces;
 
@@ -27,7 +25,7 @@ namespace Koi.Views.Perfil
         private string _id_Celula;
         private string _id_Membro;
 
-        private const string URLInsertImage = "http://203.0.113.10/user/updateImgPerfil";
+        private string URLInsertImage = Models.configPath.UrlServidor + "/user/updateImgPerfil";
         
         public alterarImagePerfil(ImageSource imageSource)
         {

@@ -1,0 +1,66 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text.Json.Nodes;
+using Server;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Koi.Tests
+{
+    /// <summary>The app started as the start does: the phone stand-in against a fresh backend stand-in.</summary>
+    public sealed class Celular : IDisposable
+    {
+        public readonly Backend Backend;
+        public readonly Phone.Phone Phone;
+        public readonly string Properties = Path.GetTempFileName();
+        public string Tela;
+
+        public Celular(Func<string, string> seed = null)
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            var seedFile = Path.Combine(AppContext.BaseDirectory, "seed.json");
+            if (seed != null)
+                File.WriteAllText(seedFile = Path.GetTempFileName(), seed(File.ReadAllText(seedFile)));
+            Backend = Backend.Start(port, seedFile);
+            Models.configPath.UrlServidor = $"http://127.0.0.1:{port}";
+            File.WriteAllText(Properties, "{}");
+            Phone = new Phone.Phone(Properties);
+        }
+
+        public Celular Liga()
+        {
+            Tela = Phone.Start(() => new App());
+            return this;
+        }
+
+        public string Faz(params string[] linhas)
+        {
+            Tela = string.Concat(linhas.Select(Phone.Execute));
+            Assert.False(Phone.Crashed, Tela);
+            return Tela;
+        }
+
+        public Celular Entra(string user, string senha)
+        {
+            Liga();
+            Faz("type entryLoginName " + user, "type entrySenhaName " + senha, "tap ENTRAR");
+            return this;
+        }
+
+        public JsonObject Item(string lista, string id) => Backend.Db[lista].AsArray().OfType<JsonObject>().First(o => (string)o["_id"] == id);
+
+        public void Dispose()
+        {
+            Phone.Dispose();
+            Backend.Web.StopAsync().GetAwaiter().GetResult();
+            File.Delete(Properties);
+        }
+    }
+}
