@@ -58,6 +58,13 @@ namespace Phone
             return Settle();
         }
 
+        /// <summary>Runs work on the UI thread, as the app's own code would, and lets it settle.</summary>
+        public string Run(Action work)
+        {
+            ui.Send(_ => work(), null);
+            return Settle();
+        }
+
         /// <summary>Page on top: the modal on top, else the main page, down through its containers.</summary>
         public Page Top => Chain().LastOrDefault();
 
@@ -97,10 +104,10 @@ namespace Phone
                 if (calm >= 5) break;
                 Thread.Sleep(10);
             }
+            if (dialog == null && !Crashed)
+                ui.Send(_ => PrintPageIfChanged(), null);
             if (Crashed)
                 Print("CRASH " + ui.Crash);
-            else if (dialog == null)
-                ui.Send(_ => PrintPageIfChanged(), null);
             lock (output)
             {
                 var text = output.ToString();
@@ -179,7 +186,7 @@ namespace Phone
                 case SearchBar search:
                     return $"[{NameOf(search) ?? search.Placeholder}: {search.Text}]";
                 case Button button:
-                    return $"({(string.IsNullOrEmpty(button.Text) ? NameOf(button) : button.Text)})";
+                    return $"({(string.IsNullOrEmpty(button.Text) ? NameOf(button) ?? SourceText(button.ImageSource) : button.Text)})";
                 case Switch sw:
                     return $"<{NameOf(sw)}: {(sw.IsToggled ? "on" : "off")}>";
                 case Picker picker:
@@ -188,6 +195,9 @@ namespace Phone
                     return $"{{{NameOf(date)}: {date.Date:yyyy-MM-dd}}}";
                 case Image image when NameOf(image) != null:
                     return $"img {NameOf(image)}: {SourceText(image.Source)}";
+                case OxyPlot.Xamarin.Forms.PlotView plot when plot.Model != null:
+                    var points = plot.Model.Series.OfType<OxyPlot.Series.DataPointSeries>().SelectMany(serie => serie.ItemsSource.OfType<OxyPlot.DataPoint>());
+                    return $"chart {plot.Model.Title}: " + string.Join(" ", points.Select(p => $"{OxyPlot.Axes.DateTimeAxis.ToDateTime(p.X):d/M}={p.Y}"));
                 case ListView list:
                     var rows = new StringBuilder();
                     var cells = list.TemplatedItems;

@@ -252,7 +252,7 @@ namespace Server
                 ["password"] = S(b["password"]), ["stagio"] = 1, ["imgPerfil"] = ""
             };
             List("users").Add(user);
-            return new JsonObject { ["success"] = true, ["userId"] = S(user["_id"]), ["userName"] = S(user["name"]), ["userBase"] = S(db["base"]), ["token"] = Session(user) };
+            return new JsonObject { ["success"] = true, ["userId"] = S(user["_id"]), ["userName"] = S(user["user"]), ["userBase"] = S(db["base"]), ["token"] = Session(user) };
         }
 
         JsonObject CadIgreja(JsonObject b, JsonObject user)

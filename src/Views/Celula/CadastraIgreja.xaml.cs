@@ -28,7 +28,7 @@ namespace Koi.Views.Celula
         {
             token = Application.Current.Properties["token"].ToString();
             baseUsed = Application.Current.Properties["baseUsed"].ToString();
-            nameUser = Application.Current.Properties["userName"].ToString();
+            nameUser = Application.Current.Properties["username"].ToString();
             _id_User = Application.Current.Properties["_id_Membro"].ToString();
             labelNomePastor.IsVisible = false;
             labelNomeIgreja.IsVisible = false;
@@ -45,7 +45,7 @@ namespace Koi.Views.Celula
 
         async void CadastrarCelula(object sender, EventArgs e)
         {
-            await Navigation.PushAsync(new Views.Login.CadastroCelula());
+            cadIgrejaAndRede();
         }
 
         public void voltar(object sender, EventArgs e)

@@ -99,7 +99,7 @@ namespace Koi.Views.Login
 					await DisplayAlert ("Sucesso", "Membro adicionado com sucesso", "Ok");  
 
 					Application.Current.Properties ["_id_Membro"] = _id_Membro;
-					Application.Current.Properties ["userName"] = userName;
+					Application.Current.Properties ["username"] = userName;
 					Application.Current.Properties ["baseUsed"] = userBase;
 					Application.Current.Properties ["token"] = token;
 

@@ -83,7 +83,10 @@ namespace Koi.Views.Perfil
         void Button_Clicked(object sender, EventArgs e)
         {
             try{
-                alterData();
+                if (checkSenhas())
+                    alterData();
+                else
+                    DisplayAlert("Erro", "senhas informadas não são iguais", "Ok");
             }catch (Exception exe){
                 DisplayAlert("Falha em alterar a foto", "Tente novamente mais tarde", "Ok"); 
             }
