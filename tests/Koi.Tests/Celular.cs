@@ -15,7 +15,7 @@ namespace Koi.Tests
     public sealed class Celular : IDisposable
     {
         public readonly Backend Backend;
-        public readonly Phone.Phone Phone;
+        public Phone.Phone Phone;
         public readonly string Properties = Path.GetTempFileName();
         public string Tela;
 
@@ -27,7 +27,10 @@ namespace Koi.Tests
             listener.Stop();
             var seedFile = Path.Combine(AppContext.BaseDirectory, "seed.json");
             if (seed != null)
-                File.WriteAllText(seedFile = Path.GetTempFileName(), seed(File.ReadAllText(seedFile)));
+            {
+                var texto = seed(File.ReadAllText(seedFile));
+                File.WriteAllText(seedFile = Path.GetTempFileName(), texto);
+            }
             Backend = Backend.Start(port, seedFile);
             Models.configPath.UrlServidor = $"http://127.0.0.1:{port}";
             File.WriteAllText(Properties, "{}");
@@ -46,6 +49,22 @@ namespace Koi.Tests
             Assert.False(Phone.Crashed, Tela);
             return Tela;
         }
+
+        /// <summary>Closes the app and starts it again on the same phone (its Properties stay).</summary>
+        public Celular Religa()
+        {
+            Phone.Dispose();
+            Phone = new Phone.Phone(Properties);
+            return Liga();
+        }
+
+        /// <summary>Opens a page that nothing in the app opens, as its own navigation would.</summary>
+        public string Abre(Func<Xamarin.Forms.Page> pagina) => Tela = Phone.Run(() => Phone.Top.Navigation.PushAsync(pagina()));
+
+        public System.Collections.Generic.List<T> Linhas<T>(string lista) =>
+            Phone.OnScreen<Xamarin.Forms.ListView>(lista).ItemsSource.Cast<T>().ToList();
+
+        public string Propriedade(string chave) => (string)JsonNode.Parse(File.ReadAllText(Properties))[chave];
 
         public Celular Entra(string user, string senha)
         {
