@@ -1,0 +1,118 @@
+using System.Linq;
+using Xunit;
+
+namespace Koi.Tests
+{
+    public class RelatoriosTests
+    {
+        static Celular NoRelatorio()
+        {
+            var celular = new Celular().Entra("lider", "senha4");
+            celular.Faz("tab 1", "item ListCelulas 0");
+            return celular;
+        }
+
+        // Marks every member present at every meeting, but for one kind (1 to 4) of the first member.
+        static void MarcaPresencas(Celular celular, string falta = null)
+        {
+            for (int i = 0; i < 3; i++)
+            {
+                celular.Faz($"item ListMembrosCelula {i}");
+                foreach (var tipo in new[] { "foiCelula", "foiDisci", "foiTadel", "foiCelebracao" })
+                    if (i > 0 || tipo != falta)
+                        celular.Faz("tap " + tipo);
+                celular.Faz("tap SALVAR MEMBRO", "Ok");
+            }
+        }
+
+        [Fact]
+        public void PendentesMostramOStatusBuscamAtualizamEAbremOFormulario()
+        {
+            using var celular = new Celular().Entra("lider", "senha4");
+            var tela = celular.Faz("tab 1");
+            Assert.Contains("- 0: CELULA BETEL | Relatório nº | 5 | Relatório não Entregue\n- 1: CELULA SIAO | Relatório nº | 1 | Relatório Entregue", tela);
+            Assert.Empty(celular.Faz("type Busque por uma célula SIAO", "show").Split('\n').Where(l => l.StartsWith("- ")));
+            Assert.DoesNotContain("BETEL", celular.Faz("type Busque por uma célula celula s", "show"));
+            celular.Item("relatorios", "rel5")["relatorioEntrege"] = true;
+            Assert.Contains("- 0: CELULA BETEL | Relatório nº | 5 | Relatório Entregue", celular.Faz("type Busque por uma célula ", "refresh ListCelulas", "show"));
+            Assert.Contains("== RelatorioToPreencher", celular.Faz("item ListCelulas 0"));
+        }
+
+        [Fact]
+        public void RelatorioPreenchidoEJustificadoEEntregue()
+        {
+            using var celular = NoRelatorio();
+            Assert.Contains("CELULA BETEL\nRelatório nº\n5\nCongregação:\nIGREJA CENTRAL\nRede:\nREDE JOVEM\nData:\n16/12/2026\nHouve célula?\nSim\n<houveCelula: on>\nFoi supervisionada?\nNão\n<foiSupervisionado: off>\nOferta R$\n[quantiaOferta: 0,00]", celular.Tela);
+            Assert.Contains("Foi supervisionada?\nSim\n<foiSupervisionado: on>\n[supervisonadoPor: ]", celular.Faz("tap foiSupervisionado", "show"));
+            celular.Faz("type supervisonadoPor ANA REDE", "type quantiaOferta 25");
+            celular.Faz("type NomeVisitante ana visita", "type TelefoneVisitante 1199", "tap ADICIONAR VISITANTE", "tap ADICIONAR VISITANTE");
+            celular.Faz("type NomeVisitante bia", "tap ADICIONAR VISITANTE", "menu ListaVisitantes 1 Excluir");
+            celular.Faz("item ListMembrosCelula 0");
+            Assert.Contains("== JustificativaModal \"\"\nJustifique a falta de\nJOAO MEMBRO\n[justificativa: ]", celular.Faz("tap foiDisciImg"));
+            celular.Faz("type justificativa Doente");
+            Assert.Contains("== RelatorioToPreencher", celular.Faz("tap SALVAR JUSTIFICATIVA"));
+            MarcaPresencas(celular, "foiDisci");
+            var tela = celular.Faz("pick tesoureiro 1", "show");
+            Assert.Contains("<foiSupervisionado: on>\n[supervisonadoPor: ANA REDE]\nOferta R$\n[quantiaOferta: 25,00]\nTesoureiro\n{tesoureiro: LUCAS MEMBRO}", tela);
+            Assert.Contains("- 0: ANA VISITA | 1199\n", tela);
+            Assert.Contains("ALERT Envio de relatório | Relatório Enviado com sucesso | ok", celular.Faz("tap ENVIAR RELATÓRIO"));
+            Assert.Contains("== RelatorioCelulaPreenche", celular.Faz("ok"));
+            var rel = celular.Item("relatorios", "rel5");
+            Assert.Equal((true, true, "ANA REDE", "25.00", "mb2"), ((bool)rel["relatorioEntrege"], (bool)rel["supervisonada"], (string)rel["nm_supervisionadoPor"], (string)rel["oferta"], (string)rel["_id_Tesoureiro"]));
+            Assert.Equal(new[] { "ANA VISITA" }, rel["visitantes"].AsArray().Select(v => (string)v["nm_Visitante"]));
+            Assert.Equal((false, "Doente"), ((bool)rel["membros"][0]["discipulado"]["presenca"], (string)rel["membros"][0]["discipulado"]["motivo"]));
+            Assert.True((bool)rel["membros"][0]["celebracao"]["presenca"]);
+        }
+
+        [Theory]
+        [InlineData("foiCelula", "Ausência na Célula")]
+        [InlineData("foiDisci", "Ausência no Discipulado")]
+        [InlineData("foiTadel", "Ausência no Treinamento")]
+        [InlineData("foiCelebracao", "Ausência na Celebração")]
+        public void EnvioRecusaFaltaSemJustificativa(string falta, string alerta)
+        {
+            using var celular = NoRelatorio();
+            MarcaPresencas(celular, falta);
+            Assert.Contains($"ALERT Problemas ao enviar o relatório | {alerta} pelo membro JOAO MEMBRO não justificada.", celular.Faz("tap ENVIAR RELATÓRIO"));
+            Assert.False((bool)celular.Item("relatorios", "rel5")["relatorioEntrege"]);
+        }
+
+        [Fact]
+        public void LegendasDistinguemPresencaFaltaJustificadaENaoJustificada()
+        {
+            using var celular = NoRelatorio();
+            celular.Faz("item ListMembrosCelula 0", "tap foiDisciImg", "type justificativa Viagem", "tap SALVAR JUSTIFICATIVA", "tap foiCelula", "tap SALVAR MEMBRO", "Ok");
+            var joao = celular.Linhas<MembroInRelatorio>("ListMembrosCelula")[0];
+            Assert.Equal(("relatorioCelulaPresenca.png", "relatorioDisciJ.png", "relatorioTadelNJ.png"), (joao.uriPresCelula, joao.uriPresDiscipulado, joao.uriPresTadel));
+        }
+
+        [Fact]
+        public void OfertaSemCentavosGanhaVirgulaZeroZero()
+        {
+            using var celular = NoRelatorio();
+            Assert.Contains("[quantiaOferta: 25,00]", celular.Faz("type quantiaOferta 25", "show"));
+            Assert.Contains("[quantiaOferta: 25,5]", celular.Faz("type quantiaOferta 25,5", "show"));
+        }
+
+        [Fact]
+        public void SalvarGuardaORascunhoComOMotivoDeNaoHaverCelula()
+        {
+            using var celular = NoRelatorio();
+            Assert.Contains("Houve célula?\nNão\n<houveCelula: off>\nPor que não houve célula?\n[justHouveCelula: ]", celular.Faz("tap houveCelula", "show"));
+            celular.Faz("type justHouveCelula Feriado", "type quantiaOferta 10");
+            Assert.Contains("ALERT Salvar relatório | Relatório salvo com sucesso | ok", celular.Faz("tap SALVAR E VOLTAR"));
+            var rel = celular.Item("relatorios", "rel5");
+            Assert.Equal((false, false, "Feriado", "10.00"), ((bool)rel["relatorioEntrege"], (bool)rel["ocorreuCelula"], (string)rel["motivoNaoOcorreuCelula"], (string)rel["oferta"]));
+        }
+
+        [Fact]
+        public void VoltarPerguntaSeSalva()
+        {
+            using var celular = NoRelatorio();
+            celular.Faz("type quantiaOferta 15");
+            Assert.Contains("ALERT Atenção | Deseja salvar o relatório antes de voltar? | Sim, Não", celular.Faz("back"));
+            Assert.Contains("ALERT Salvar relatório | Relatório salvo com sucesso | ok", celular.Faz("Sim"));
+            Assert.Equal("15.00", (string)celular.Item("relatorios", "rel5")["oferta"]);
+        }
+    }
+}
