@@ -73,11 +73,27 @@ namespace Koi.Tests
             return this;
         }
 
+        /// <summary>Opens the hub of the n-th cell in the list of my cells.</summary>
+        public Celular NaCelula(int n)
+        {
+            Faz($"item ListCelulas {n}");
+            return this;
+        }
+
+        /// <summary>The picture the camera and the gallery hand back (see stubs/Plugin.Media).</summary>
+        public void Foto(byte[] bytes)
+        {
+            var foto = Path.GetTempFileName();
+            File.WriteAllBytes(foto, bytes);
+            Environment.SetEnvironmentVariable("PHONE_PICTURE", foto);
+        }
+
         public JsonObject Item(string lista, string id) => Backend.Db[lista].AsArray().OfType<JsonObject>().First(o => (string)o["_id"] == id);
 
         public void Dispose()
         {
             Phone.Dispose();
+            Environment.SetEnvironmentVariable("PHONE_PICTURE", null);
             Backend.Web.StopAsync().GetAwaiter().GetResult();
             File.Delete(Properties);
         }

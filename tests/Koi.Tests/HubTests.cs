@@ -13,8 +13,7 @@ namespace Koi.Tests
         {
             var celular = new Celular().Entra(user, senha);
             antes?.Invoke(celular);
-            celular.Faz($"item ListCelulas {celula}");
-            return celular;
+            return celular.NaCelula(celula);
         }
 
         static string[] Linhas(string tela) => tela.Split('\n').Where(l => l.StartsWith("- ")).ToArray();

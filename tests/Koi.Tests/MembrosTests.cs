@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Linq;
 using System.Net.Http;
 using Xamarin.Forms;
@@ -9,17 +7,10 @@ namespace Koi.Tests
 {
     public class MembrosTests
     {
-        static Celular NoHub()
-        {
-            var celular = new Celular().Entra("lider", "senha4");
-            celular.Faz("item ListCelulas 0");
-            return celular;
-        }
-
         [Fact]
         public void DetalheMostraPresencaPorDataEOTrilhoQueMudaNoServidor()
         {
-            using var celular = NoHub();
+            using var celular = new Celular().Entra("lider", "senha4").NaCelula(0);
             var tela = celular.Faz("item ListCelulas 0");
             Assert.Contains("JOAO MEMBRO\n(18/11)\n(25/11)\n(2/12)\n(9/12)\nimg ImgCelula: relatorioCelulaJ.png\nCélula:\nimg ImgDiscipulado: relatorioDisciJ.png\nDiscipulado:\nimg ImgTadel: relatorioTadelNJ.png\nTreinamento:\nTrabalho\n", tela);
             Assert.DoesNotContain("Encontro com Deus", tela);
@@ -33,7 +24,7 @@ namespace Koi.Tests
         [Fact]
         public void InativarPerguntaEEnviaOMotivo()
         {
-            using var celular = NoHub();
+            using var celular = new Celular().Entra("lider", "senha4").NaCelula(0);
             celular.Faz("item ListCelulas 1");
             Assert.Contains("Você está inativando \nLUCAS MEMBRO", celular.Faz("tap INATIVAR MEMBRO"));
             celular.Faz("type motivoInativa Mudou de cidade");
@@ -46,7 +37,7 @@ namespace Koi.Tests
         [Fact]
         public void NovoMembroPedeONomeEEntraNaCelula()
         {
-            using var celular = NoHub();
+            using var celular = new Celular().Entra("lider", "senha4").NaCelula(0);
             Assert.Contains("== adicionaNovoMembro", celular.Faz("tap ADICIONAR MEMBRO"));
             Assert.Contains("ALERT Atenção | Você não escreveu um nome para o membro. | Ok", celular.Faz("tap CADASTRAR NOVO MEMBRO"));
             celular.Faz("Ok", "type name rute nova", "type telefone 11 95555-0000", "date data_Nasc 2000-12-25", "pick sexo 1", "tap batizado");
@@ -60,30 +51,21 @@ namespace Koi.Tests
         [Fact]
         public void FotoDaCapaVaiAoServidorEONovoEnderecoAparece()
         {
-            var foto = Path.GetTempFileName();
-            File.WriteAllBytes(foto, new byte[] { 1, 2, 3, 4 });
-            Environment.SetEnvironmentVariable("PHONE_PICTURE", foto);
-            try
-            {
-                using var celular = NoHub();
-                Assert.Contains("== TelaImage \"Editar Foto\"\nimg foto: capaDef.png", celular.Faz("tap capa"));
-                Assert.Contains("ALERT Atenção | Escolha: | Tirar uma foto, Escolher na galeria", celular.Faz("tap edit24px"));
-                Assert.Contains("ALERT Mensagem | Foto alterada com sucesso | ok", celular.Faz("Tirar uma foto"));
-                var uri = (string)celular.Item("celulas", "c1")["uri_img_capa"];
-                Assert.Equal(uri, ((UriImageSource)celular.Phone.OnScreen<Image>("foto").Source).Uri.ToString());
-                Assert.Equal(new byte[] { 1, 2, 3, 4 }, new HttpClient().GetByteArrayAsync(uri).Result);
-                Assert.Contains("== HubCelula2", celular.Faz("ok"));
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("PHONE_PICTURE", null);
-            }
+            using var celular = new Celular().Entra("lider", "senha4").NaCelula(0);
+            celular.Foto(new byte[] { 1, 2, 3, 4 });
+            Assert.Contains("== TelaImage \"Editar Foto\"\nimg foto: capaDef.png", celular.Faz("tap capa"));
+            Assert.Contains("ALERT Atenção | Escolha: | Tirar uma foto, Escolher na galeria", celular.Faz("tap edit24px"));
+            Assert.Contains("ALERT Mensagem | Foto alterada com sucesso | ok", celular.Faz("Tirar uma foto"));
+            var uri = (string)celular.Item("celulas", "c1")["uri_img_capa"];
+            Assert.Equal(uri, ((UriImageSource)celular.Phone.OnScreen<Image>("foto").Source).Uri.ToString());
+            Assert.Equal(new byte[] { 1, 2, 3, 4 }, new HttpClient().GetByteArrayAsync(uri).Result);
+            Assert.Contains("== HubCelula2", celular.Faz("ok"));
         }
 
         [Fact]
         public void GaleriaCanceladaNaoEnviaNada()
         {
-            using var celular = NoHub();
+            using var celular = new Celular().Entra("lider", "senha4").NaCelula(0);
             celular.Faz("tap Logo", "tap edit24px");
             Assert.DoesNotContain("ALERT", celular.Faz("Escolher na galeria"));
             Assert.Equal("", (string)celular.Item("celulas", "c1")["uri_img_logo"]);

@@ -5,17 +5,10 @@ namespace Koi.Tests
 {
     public class MensagensTests
     {
-        static Celular NoHub(string user, string senha)
-        {
-            var celular = new Celular().Entra(user, senha);
-            celular.Faz("item ListCelulas 0");
-            return celular;
-        }
-
         [Fact]
         public void MensagemEnviadaChegaACelulaEAPaginaFecha()
         {
-            using var celular = NoHub("colider", "senha5");
+            using var celular = new Celular().Entra("colider", "senha5").NaCelula(0);
             Assert.Contains("== EnviaMessage", celular.Faz("tap ENVIAR MENSAGEM"));
             celular.Faz("type conteudo Culto especial sábado");
             Assert.Contains("ALERT Atenção! | Mensagem enviada com sucesso. | Ok", celular.Faz("tap ENVIAR"));
@@ -28,7 +21,7 @@ namespace Koi.Tests
         [Fact]
         public void LiderLeAMensagemEElaDeixaDeSerNova()
         {
-            using var celular = NoHub("lider", "senha4");
+            using var celular = new Celular().Entra("lider", "senha4").NaCelula(0);
             var tela = celular.Faz("item MessageList 0");
             Assert.Contains("== ViewMessage", tela);
             Assert.Contains("PAULA COLIDER\nNossa reunião desta semana será na casa da Rute\nEnviada em:\n", tela);
@@ -39,7 +32,7 @@ namespace Koi.Tests
         [Fact]
         public void QuemNaoELiderLeSemMarcarComoLida()
         {
-            using var celular = NoHub("colider", "senha5");
+            using var celular = new Celular().Entra("colider", "senha5").NaCelula(0);
             Assert.Contains("== ViewMessage", celular.Faz("item MessageList 0"));
             Assert.True((bool)celular.Backend.Db["celulas"][0]["messagens"][1]["_isNew"]);
         }
@@ -47,7 +40,7 @@ namespace Koi.Tests
         [Fact]
         public void TodasAsMensagensContaBuscaExcluiEAbre()
         {
-            using var celular = NoHub("lider", "senha4");
+            using var celular = new Celular().Entra("lider", "senha4").NaCelula(0);
             var tela = celular.Faz("tap VER TODAS AS MENSAGENS");
             Assert.Contains("Total de Mensagens:\n2\nNão lidas:\n1\n", tela);
             Assert.DoesNotContain("- 0:", celular.Faz("type Busque por remetente COLIDER", "show"));

@@ -1,6 +1,4 @@
 using System;
-using System.Globalization;
-using System.IO;
 using System.Net.Http;
 using Xunit;
 
@@ -87,22 +85,13 @@ namespace Koi.Tests
         [Fact]
         public void FotoDoPerfilVaiAoServidor()
         {
-            var foto = Path.GetTempFileName();
-            File.WriteAllBytes(foto, new byte[] { 9, 8, 7 });
-            Environment.SetEnvironmentVariable("PHONE_PICTURE", foto);
-            try
-            {
-                using var celular = NoPerfil();
-                Assert.Contains("== alterarImagePerfil", celular.Faz("tap bntEditFoto"));
-                celular.Faz("tap edit24px");
-                Assert.Contains("ALERT Mensagem | Alteração relaizada com sucesso | Ok", celular.Faz("Escolher na galeria"));
-                Assert.Contains("== PerfilPage", celular.Faz("Ok"));
-                Assert.Equal(new byte[] { 9, 8, 7 }, new HttpClient().GetByteArrayAsync((string)celular.Item("users", "u4")["imgPerfil"]).Result);
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("PHONE_PICTURE", null);
-            }
+            using var celular = NoPerfil();
+            celular.Foto(new byte[] { 9, 8, 7 });
+            Assert.Contains("== alterarImagePerfil", celular.Faz("tap bntEditFoto"));
+            celular.Faz("tap edit24px");
+            Assert.Contains("ALERT Mensagem | Alteração relaizada com sucesso | Ok", celular.Faz("Escolher na galeria"));
+            Assert.Contains("== PerfilPage", celular.Faz("Ok"));
+            Assert.Equal(new byte[] { 9, 8, 7 }, new HttpClient().GetByteArrayAsync((string)celular.Item("users", "u4")["imgPerfil"]).Result);
         }
     }
 }
