@@ -308,7 +308,7 @@ namespace Phone
                     With(what, e => Act(words[0], e, last));
                     return;
                 case "menu":
-                    int n = Array.FindIndex(rest, 1, w => int.TryParse(w, out _));
+                    int n = rest.Length < 2 ? -1 : Array.FindIndex(rest, 1, w => int.TryParse(w, out _));
                     if (n < 0) { Fail("usage: menu WHAT N TEXT"); return; }
                     With(string.Join(' ', rest.Take(n)), e => ContextAction(e, int.Parse(rest[n]), string.Join(' ', rest.Skip(n + 1))));
                     return;
