@@ -21,8 +21,7 @@ namespace Phone
         List<Page> shown = new List<Page>();
         Page printed;
 
-        public TimeSpan Patience = TimeSpan.FromSeconds(20);
-        public Application App { get; private set; }
+        readonly TimeSpan patience = TimeSpan.FromSeconds(20);
         public bool Crashed => ui.Crash != null;
 
         public Phone(string propertiesFile)
@@ -42,7 +41,7 @@ namespace Phone
         /// <summary>Starts the app as the phone does: creates it and shows its MainPage.</summary>
         public string Start(Func<Application> createApp)
         {
-            ui.Send(_ => { App = createApp(); App.SendStart(); PrintPageIfChanged(); }, null);
+            ui.Send(_ => { createApp().SendStart(); PrintPageIfChanged(); }, null);
             return Settle();
         }
 
@@ -68,8 +67,6 @@ namespace Phone
         /// <summary>Page on top: the modal on top, else the main page, down through its containers.</summary>
         public Page Top => Chain().LastOrDefault();
 
-        public bool AlertWaits => dialog != null;
-
         public T OnScreen<T>(string what) where T : Element
         {
             T found = null;
@@ -91,7 +88,7 @@ namespace Phone
 
         string Settle()
         {
-            var deadline = DateTime.UtcNow + Patience;
+            var deadline = DateTime.UtcNow + patience;
             int calm = 0;
             while (dialog == null && !Crashed && DateTime.UtcNow < deadline)
             {
