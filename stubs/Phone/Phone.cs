@@ -148,7 +148,7 @@ namespace Phone
         void PrintPageIfChanged()
         {
             Render();
-            var top = Chain().LastOrDefault();
+            var top = Top;
             if (top == null || top == printed) return;
             printed = top;
             PrintScreen(top);
@@ -166,7 +166,7 @@ namespace Phone
                 Print($"({ToolbarText(item)})");
         }
 
-        static string ToolbarText(ToolbarItem item) => string.IsNullOrEmpty(item.Text) ? (item.IconImageSource as FileImageSource)?.File : item.Text;
+        static string ToolbarText(ToolbarItem item) => string.IsNullOrEmpty(item.Text) ? SourceText(item.IconImageSource) : item.Text;
 
         static string NameOf(Element e) => e.StyleId;
 
@@ -237,7 +237,7 @@ namespace Phone
 
         Element Find(string what)
         {
-            var top = Chain().LastOrDefault();
+            var top = Top;
             if (top == null) return null;
             var elements = Visible(top).Concat(top.ToolbarItems).ToList();
             return elements.FirstOrDefault(e => NameOf(e) == what)
@@ -268,8 +268,7 @@ namespace Phone
             switch (words[0])
             {
                 case "show":
-                    printed = Top;
-                    PrintScreen(Top);
+                    PrintScreen(printed = Top);
                     return;
                 case "back":
                     Back();

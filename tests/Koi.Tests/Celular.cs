@@ -64,6 +64,9 @@ namespace Koi.Tests
         public System.Collections.Generic.List<T> Linhas<T>(string lista) =>
             Phone.OnScreen<Xamarin.Forms.ListView>(lista).ItemsSource.Cast<T>().ToList();
 
+        /// <summary>The list rows (`- N: ...`) of what the phone printed.</summary>
+        public static string[] LinhasDaTela(string tela) => tela.Split('\n').Where(l => l.StartsWith("- ")).ToArray();
+
         public string Propriedade(string chave) => (string)JsonNode.Parse(File.ReadAllText(Properties))[chave];
 
         public Celular Entra(string user, string senha)

@@ -23,7 +23,7 @@ namespace Koi.Tests
             Assert.DoesNotContain("CELULA SIAO", celular.Tela);
             celular.Backend.Db["celulas"][1]["_id_Colider"] = "u5";
             Assert.Contains("- 1: CELULA SIAO | PEDRO LIDER", celular.Faz("refresh ListCelulas", "show"));
-            Assert.Empty(celular.Faz("type Busque por uma célula SIAO", "show").Split('\n').Where(l => l.StartsWith("- ")));
+            Assert.Empty(Celular.LinhasDaTela(celular.Faz("type Busque por uma célula SIAO", "show")));
             Assert.DoesNotContain("CELULA BETEL", celular.Faz("type Busque por uma célula celula s", "show"));
             Assert.Contains("== HubCelula2", celular.Faz("item ListCelulas 0"));
             Assert.Contains("CELULA SIAO", celular.Tela);

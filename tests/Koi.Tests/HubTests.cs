@@ -16,8 +16,6 @@ namespace Koi.Tests
             return celular.NaCelula(celula);
         }
 
-        static string[] Linhas(string tela) => tela.Split('\n').Where(l => l.StartsWith("- ")).ToArray();
-
         [Fact]
         public void HubMostraACelulaMensagensGraficoEPresencaPorReuniao()
         {
@@ -66,7 +64,7 @@ namespace Koi.Tests
                 foreach (var conteudo in new[] { "12345678901234567890", "123456789012345678901" })
                     c.Backend.Db["celulas"][1]["messagens"].AsArray().Add(new JsonObject { ["_id"] = conteudo, ["_isNew"] = false, ["escritoPor"] = "ANA", ["dt_cad"] = "2026-12-01T00:00:00", ["conteudo"] = conteudo });
             });
-            Assert.Equal(new[] { "- 0: ANA | 1234567890123456...", "- 1: ANA | 12345678901234567890" }, Linhas(celular.Tela).Take(2));
+            Assert.Equal(new[] { "- 0: ANA | 1234567890123456...", "- 1: ANA | 12345678901234567890" }, Celular.LinhasDaTela(celular.Tela).Take(2));
         }
 
         [Fact]
@@ -89,7 +87,7 @@ namespace Koi.Tests
         {
             using var celular = NoHub("lider", "senha4", 0);
             Assert.Contains("ALERT Atenção! | Mensagem excluída com sucesso. | Ok", celular.Faz("menu MessageList 0 Excluir"));
-            Assert.Equal(new[] { "- 0: PAULA COLIDER | Lembrem do culto" }, Linhas(celular.Faz("Ok", "show")).Take(1));
+            Assert.Equal(new[] { "- 0: PAULA COLIDER | Lembrem do culto" }, Celular.LinhasDaTela(celular.Faz("Ok", "show")).Take(1));
             Assert.Equal(new[] { "m1" }, celular.Backend.Db["celulas"][0]["messagens"].AsArray().Select(m => (string)m["_id"]));
         }
 

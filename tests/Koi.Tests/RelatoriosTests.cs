@@ -31,7 +31,7 @@ namespace Koi.Tests
             using var celular = new Celular().Entra("lider", "senha4");
             var tela = celular.Faz("tab 1");
             Assert.Contains("- 0: CELULA BETEL | Relatório nº | 5 | Relatório não Entregue\n- 1: CELULA SIAO | Relatório nº | 1 | Relatório Entregue", tela);
-            Assert.Empty(celular.Faz("type Busque por uma célula SIAO", "show").Split('\n').Where(l => l.StartsWith("- ")));
+            Assert.Empty(Celular.LinhasDaTela(celular.Faz("type Busque por uma célula SIAO", "show")));
             Assert.DoesNotContain("BETEL", celular.Faz("type Busque por uma célula celula s", "show"));
             celular.Item("relatorios", "rel5")["relatorioEntrege"] = true;
             Assert.Contains("- 0: CELULA BETEL | Relatório nº | 5 | Relatório Entregue", celular.Faz("type Busque por uma célula ", "refresh ListCelulas", "show"));
