@@ -219,9 +219,12 @@ namespace Phone
             if (cell is TextCell text)
                 return new[] { text.Text, text.Detail }.Where(t => !string.IsNullOrEmpty(t));
             if (cell is ViewCell view && view.View != null)
-                return new[] { view.View }.Concat(Visible(view.View)).OfType<Label>().Select(l => l.Text).Where(t => !string.IsNullOrEmpty(t));
+                return new[] { view.View }.Concat(Visible(view.View)).Select(RowText).Where(t => !string.IsNullOrEmpty(t));
             return Enumerable.Empty<string>();
         }
+
+        // What a row shows of an element: a label's text, an image's file or address.
+        static string RowText(Element e) => e is Label label ? label.Text : e is Image image ? SourceText(image.Source) : null;
 
         // The visible elements under e in tree order (a ListView's rows are its own).
         static IEnumerable<Element> Visible(Element e)

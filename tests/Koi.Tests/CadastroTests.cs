@@ -1,6 +1,5 @@
 using System.Linq;
 using System.Text.Json.Nodes;
-using Koi.Models.Entidades;
 using Xunit;
 
 namespace Koi.Tests
@@ -66,10 +65,7 @@ namespace Koi.Tests
         public void ListaDeIgrejasMostraAsDaBaseComLogoPadraoEAbreOCadastroDeIgreja()
         {
             using var celular = new Celular().Entra("novo", "senha1");
-            Assert.Contains("- 0: IGREJA CENTRAL | JOSE PASTOR", celular.Tela);
-            Assert.Contains("- 1: IGREJA DA PAZ | SAMUEL PASTOR", celular.Tela);
-            var igrejas = celular.Linhas<IgrejaDB>("ListIgrejas");
-            Assert.Equal(new[] { "logoIgrejaDef.png", "https://storage.example/igrejas/paz.png" }, igrejas.Select(i => i.uri_img_logo));
+            Assert.Contains("- 0: logoIgrejaDef.png | IGREJA CENTRAL | JOSE PASTOR\n- 1: https://storage.example/igrejas/paz.png | IGREJA DA PAZ | SAMUEL PASTOR", celular.Tela);
             Assert.Contains("== CadastraIgreja", celular.Faz("tap NÃO ENCONTREI MINHA IGREJA"));
         }
 

@@ -19,10 +19,10 @@ namespace Koi.Tests
         public void MinhasCelulasBuscaAtualizaEAbreOHub()
         {
             using var celular = new Celular().Entra("colider", "senha5");
-            Assert.Contains("- 0: CELULA BETEL | PEDRO LIDER", celular.Tela);
+            Assert.Contains("- 0: defaultImgMinhaCelula.png | CELULA BETEL | PEDRO LIDER", celular.Tela);
             Assert.DoesNotContain("CELULA SIAO", celular.Tela);
             celular.Backend.Db["celulas"][1]["_id_Colider"] = "u5";
-            Assert.Contains("- 1: CELULA SIAO | PEDRO LIDER", celular.Faz("refresh ListCelulas", "show"));
+            Assert.Contains("- 1: defaultImgMinhaCelula.png | CELULA SIAO | PEDRO LIDER", celular.Faz("refresh ListCelulas", "show"));
             Assert.Empty(Celular.LinhasDaTela(celular.Faz("type Busque por uma célula SIAO", "show")));
             Assert.DoesNotContain("CELULA BETEL", celular.Faz("type Busque por uma célula celula s", "show"));
             Assert.Contains("== HubCelula2", celular.Faz("item ListCelulas 0"));
@@ -40,8 +40,8 @@ namespace Koi.Tests
             Assert.Contains("== login", celular.Faz("Sair"));
             celular.Backend.Db["celulas"][0]["name"] = "CELULA BETEL NOVA";
             celular.Faz("type entryLoginName lider", "type entrySenhaName senha4");
-            Assert.Contains("- 0: CELULA BETEL NOVA | PEDRO LIDER", celular.Faz("tap ENTRAR"));
-            Assert.Contains("- 0: CELULA BETEL NOVA | Relatório nº | 5", celular.Faz("tab 1"));
+            Assert.Contains("- 0: defaultImgMinhaCelula.png | CELULA BETEL NOVA | PEDRO LIDER", celular.Faz("tap ENTRAR"));
+            Assert.Contains("- 0: defaultImgMinhaCelula.png | CELULA BETEL NOVA | Relatório nº | 5", celular.Faz("tab 1"));
         }
     }
 }

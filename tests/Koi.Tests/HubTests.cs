@@ -21,14 +21,12 @@ namespace Koi.Tests
         {
             using var celular = NoHub("lider", "senha4", 0);
             foreach (var texto in new[] { "img capa: capaDef.png", "img Logo: logoDef.png", "CELULA BETEL", "Quartas às 20h na casa do Carlos", "PEDRO LIDER", "CARLOS ANFITRIAO", "PAULA COLIDER",
-                "- 0: PAULA COLIDER | Nossa reunião de... | Nova Mensagem\n- 1: PAULA COLIDER | Lembrem do culto\n", "chart Presença na Célula: 18/11=2 25/11=2 2/12=3 9/12=2", "{pickerOpitions: Célula}" })
+                "- 0: msgClosed.png | PAULA COLIDER | Nossa reunião de... | Nova Mensagem\n- 1: msgOpened.png | PAULA COLIDER | Lembrem do culto\n", "chart Presença na Célula: 18/11=2 25/11=2 2/12=3 9/12=2", "{pickerOpitions: Célula}\n- 0: JOAO MEMBRO | iconeskoiappSIM.png | iconeskoiappSIM.png | iconeskoiappSIM.png | iconeskoiappNAO.png\n" })
                 Assert.Contains(texto, celular.Tela);
             Assert.DoesNotContain("(ENVIAR MENSAGEM)", celular.Tela);
             var tela = celular.Faz("pick pickerOpitions 2", "show");
             Assert.Null(celular.Phone.OnScreen<ListView>("ListCelulas"));
-            var joao = celular.Phone.OnScreen<ListView>("ListTadel").ItemsSource.Cast<ModelMembroGrafico>().First();
-            Assert.Equal(new[] { "iconeskoiappNAO.png", "iconeskoiappSIM.png", "iconeskoiappSIM.png", "iconeskoiappSIM.png" }, joao.frequencia.Select(f => f.tadel.presencaImgUri));
-            Assert.Contains("- 0: JOAO MEMBRO\n- 1: LUCAS MEMBRO\n- 2: MARCOS MEMBRO", tela);
+            Assert.Contains("{pickerOpitions: Treinamento}\n- 0: JOAO MEMBRO | iconeskoiappNAO.png | iconeskoiappSIM.png | iconeskoiappSIM.png | iconeskoiappSIM.png\n- 1: LUCAS MEMBRO | ", tela);
         }
 
         [Fact]
@@ -64,7 +62,7 @@ namespace Koi.Tests
                 foreach (var conteudo in new[] { "12345678901234567890", "123456789012345678901" })
                     c.Backend.Db["celulas"][1]["messagens"].AsArray().Add(new JsonObject { ["_id"] = conteudo, ["_isNew"] = false, ["escritoPor"] = "ANA", ["dt_cad"] = "2026-12-01T00:00:00", ["conteudo"] = conteudo });
             });
-            Assert.Equal(new[] { "- 0: ANA | 1234567890123456...", "- 1: ANA | 12345678901234567890" }, Celular.LinhasDaTela(celular.Tela).Take(2));
+            Assert.Equal(new[] { "- 0: msgOpened.png | ANA | 1234567890123456...", "- 1: msgOpened.png | ANA | 12345678901234567890" }, Celular.LinhasDaTela(celular.Tela).Take(2));
         }
 
         [Fact]
@@ -87,7 +85,7 @@ namespace Koi.Tests
         {
             using var celular = NoHub("lider", "senha4", 0);
             Assert.Contains("ALERT Atenção! | Mensagem excluída com sucesso. | Ok", celular.Faz("menu MessageList 0 Excluir"));
-            Assert.Equal(new[] { "- 0: PAULA COLIDER | Lembrem do culto" }, Celular.LinhasDaTela(celular.Faz("Ok", "show")).Take(1));
+            Assert.Equal(new[] { "- 0: msgOpened.png | PAULA COLIDER | Lembrem do culto" }, Celular.LinhasDaTela(celular.Faz("Ok", "show")).Take(1));
             Assert.Equal(new[] { "m1" }, celular.Backend.Db["celulas"][0]["messagens"].AsArray().Select(m => (string)m["_id"]));
         }
 

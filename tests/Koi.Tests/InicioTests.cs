@@ -20,7 +20,7 @@ namespace Koi.Tests
             celular.Religa();
             Assert.DoesNotContain("== login", celular.Tela);
             Assert.Contains("== AllCelulas", celular.Tela);
-            Assert.Contains("- 0: CELULA BETEL | PEDRO LIDER", celular.Tela);
+            Assert.Contains("- 0: defaultImgMinhaCelula.png | CELULA BETEL | PEDRO LIDER", celular.Tela);
         }
 
         [Fact]

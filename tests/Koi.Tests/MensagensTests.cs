@@ -44,7 +44,7 @@ namespace Koi.Tests
             var tela = celular.Faz("tap VER TODAS AS MENSAGENS");
             Assert.Contains("Total de Mensagens:\n2\nNão lidas:\n1\n", tela);
             Assert.DoesNotContain("- 0:", celular.Faz("type Busque por remetente COLIDER", "show"));
-            Assert.Contains("- 1: PAULA COLIDER | Lembrem do culto", celular.Faz("type Busque por remetente paula", "show"));
+            Assert.Contains("- 1: msgOpened.png | PAULA COLIDER | Lembrem do culto", celular.Faz("type Busque por remetente paula", "show"));
             celular.Faz("type Busque por remetente ");
             Assert.Contains("ALERT Atenção | Mensagem excluida com sucesso | Ok", celular.Faz("menu MessageList 1 Excluir"));
             Assert.Equal(new[] { "m2" }, celular.Backend.Db["celulas"][0]["messagens"].AsArray().Select(m => (string)m["_id"]));

@@ -19,14 +19,14 @@ namespace Koi.Tests
             using var celular = new Celular().Entra("lider", "senha4");
             var mes = new[] { "Janeiro", "Fevereiro", "Março", "Abril", "Maio", "Junho", "Julho", "Agosto", "Setembro", "Outubro", "Novembro", "Dezembro" }[DateTime.Today.Month - 1];
             var tela = celular.Faz("tab 2");
-            Assert.Contains($"== Aniversariantes \"Mês de {mes}\"\nANIVERSARIANTES DE HOJE\n- 0: JOAO MEMBRO | IGREJA CENTRAL | 11 90000-0001\n(VER ANIVERSARIANTES DO MÊS)", tela);
+            Assert.Contains($"== Aniversariantes \"Mês de {mes}\"\nANIVERSARIANTES DE HOJE\n- 0: defaultPerfil.png | JOAO MEMBRO | IGREJA CENTRAL | 11 90000-0001\n(VER ANIVERSARIANTES DO MÊS)", tela);
             tela = celular.Faz("tap VER ANIVERSARIANTES DO MÊS", "show");
             Assert.Contains("ANIVERSARIANTES DO MÊS\n", tela);
-            Assert.Contains($"JOAO MEMBRO | Dia | {DateTime.Today.Day} | IGREJA CENTRAL | 11 90000-0001", tela);
-            Assert.Contains("LUCAS MEMBRO | Dia |", tela);
+            Assert.Contains($"defaultPerfil.png | JOAO MEMBRO | Dia | {DateTime.Today.Day} | IGREJA CENTRAL | 11 90000-0001", tela);
+            Assert.Contains("defaultPerfil.png | LUCAS MEMBRO | Dia |", tela);
             Assert.DoesNotContain("MARCOS", tela);
             Assert.Contains($"== ViewAniersariante \"Dia {DateTime.Today.Day}\"\nimg ImgPerfil: defaultPerfil.png\nJOAO MEMBRO\nCongregação:\nIGREJA CENTRAL\nRede:\nREDE JOVEM\nCélula:\nCELULA BETEL\nTelefone:\n11 90000-0001",
-                celular.Faz(tela.Contains("- 0: JOAO") ? "item niverMes 0" : "item niverMes 1"));
+                celular.Faz(tela.Contains("- 0: defaultPerfil.png | JOAO") ? "item niverMes 0" : "item niverMes 1"));
         }
 
         [Fact]

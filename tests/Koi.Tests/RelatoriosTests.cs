@@ -30,11 +30,11 @@ namespace Koi.Tests
         {
             using var celular = new Celular().Entra("lider", "senha4");
             var tela = celular.Faz("tab 1");
-            Assert.Contains("- 0: CELULA BETEL | Relatório nº | 5 | Relatório não Entregue\n- 1: CELULA SIAO | Relatório nº | 1 | Relatório Entregue", tela);
+            Assert.Contains("- 0: defaultImgMinhaCelula.png | CELULA BETEL | Relatório nº | 5 | Relatório não Entregue | relatorioNaoEnviadoIcon.png\n- 1: defaultImgMinhaCelula.png | CELULA SIAO | Relatório nº | 1 | Relatório Entregue | relatorioEnviadoIcon.png", tela);
             Assert.Empty(Celular.LinhasDaTela(celular.Faz("type Busque por uma célula SIAO", "show")));
             Assert.DoesNotContain("BETEL", celular.Faz("type Busque por uma célula celula s", "show"));
             celular.Item("relatorios", "rel5")["relatorioEntrege"] = true;
-            Assert.Contains("- 0: CELULA BETEL | Relatório nº | 5 | Relatório Entregue", celular.Faz("type Busque por uma célula ", "refresh ListCelulas", "show"));
+            Assert.Contains("- 0: defaultImgMinhaCelula.png | CELULA BETEL | Relatório nº | 5 | Relatório Entregue | relatorioEnviadoIcon.png", celular.Faz("type Busque por uma célula ", "refresh ListCelulas", "show"));
             Assert.Contains("== RelatorioToPreencher", celular.Faz("item ListCelulas 0"));
         }
 
@@ -81,9 +81,8 @@ namespace Koi.Tests
         public void LegendasDistinguemPresencaFaltaJustificadaENaoJustificada()
         {
             using var celular = NoRelatorio();
-            celular.Faz("item ListMembrosCelula 0", "tap foiDisciImg", "type justificativa Viagem", "tap SALVAR JUSTIFICATIVA", "tap foiCelula", "tap SALVAR MEMBRO", "Ok");
-            var joao = celular.Linhas<MembroInRelatorio>("ListMembrosCelula")[0];
-            Assert.Equal(("relatorioCelulaPresenca.png", "relatorioDisciJ.png", "relatorioTadelNJ.png"), (joao.uriPresCelula, joao.uriPresDiscipulado, joao.uriPresTadel));
+            var tela = celular.Faz("item ListMembrosCelula 0", "tap foiDisciImg", "type justificativa Viagem", "tap SALVAR JUSTIFICATIVA", "tap foiCelula", "tap SALVAR MEMBRO", "Ok", "show");
+            Assert.Contains("- 0: JOAO MEMBRO | relatorioCelulaPresenca.png | relatorioDisciJ.png | relatorioTadelNJ.png | relatorioCelebracaoNJ.png\n", tela);
         }
 
         [Fact]
