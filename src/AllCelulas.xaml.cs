@@ -86,6 +86,7 @@ namespace Koi
 			}
 			catch(Exception) {
 				IsLoading = false;
+				isCarregado = false;
 				await DisplayAlert("Falha em abrir as células", "Por favor verifique sua conexão com a internet e tente novamente", "Ok");
 			}
 		}
@@ -133,7 +134,7 @@ namespace Koi
 				foreach (var child in children)
 				{
 					var res = child.ToObject<CelulasSobLideranca>();
-					if (!"".Equals(res.uri_img_perfil))
+					if (!string.IsNullOrEmpty(res.uri_img_perfil))
 					{
 						UriImageSource uriPerfil = new UriImageSource { Uri = new Uri(res.uri_img_perfil) };
 						uriPerfil.CachingEnabled = false;
@@ -178,7 +179,16 @@ namespace Koi
 		async void ListCelulas_Refreshing(object sender, EventArgs e)
 		{
 			isCarregado = false;
-			await carregaCelulas();
+			try
+			{
+				await carregaCelulas();
+			}
+			catch (Exception)
+			{
+				IsLoading = false;
+				isCarregado = false;
+				await DisplayAlert("Falha em abrir as células", "Por favor verifique sua conexão com a internet e tente novamente", "Ok");
+			}
 			
 			ListCelulas.EndRefresh();
 		}

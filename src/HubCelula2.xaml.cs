@@ -465,7 +465,7 @@ namespace Koi
 
             req.baseUsed = this.baseUsed;
             req.token = this.token;
-            req._id_Celula = celulaResponse._id;
+            req._id_Celula = this.idCelula;
 
             try
             {
@@ -574,11 +574,18 @@ namespace Koi
 			await Navigation.PushAsync(new EnviaMessage(celulaResponse));
 		}
 
-		private void deleteMessage(object sender, EventArgs e)
+		private async void deleteMessage(object sender, EventArgs e)
 		{
 			var message = (Message)(sender as MenuItem).CommandParameter;
 
-			deletarMessage(message);
+			try
+			{
+				await deletarMessage(message);
+			}
+			catch (Exception)
+			{
+				await DisplayAlert("Falha", "Erro ao excluir a mensagem porfavor tente mais tarde.", "Ok");
+			}
 		}
 
 		private void setImages()
@@ -614,7 +621,7 @@ namespace Koi
 			imageCircleBack.Source = "fundo.png";
 		}
 
-		private async void deletarMessage(Message message)
+		private async Task deletarMessage(Message message)
 		{
 
 			var _id = message._id;

@@ -64,8 +64,10 @@ public partial class RelatorioCelulaPreenche : ContentPage
             await carregaCelulas();
         }
         catch (Exception e) {
+            IsBusy = false;
             await DisplayAlert("Falha em carregar os relatórios", "Verifique sua conexão.", "Ok");
-            Navigation.RemovePage(this);
+            if (Navigation.NavigationStack.Count > 1)
+                Navigation.RemovePage(this);
         }
     }
 
@@ -120,7 +122,7 @@ public partial class RelatorioCelulaPreenche : ContentPage
                 foreach (JToken var in jArray)
                 {
                     var celula = var.ToObject<CelulasToListRelatorios>();
-                    if (!"".Equals(celula.uri_img_logo))
+                    if (!string.IsNullOrEmpty(celula.uri_img_logo))
                     {
                         var url = new UriImageSource { Uri = new Uri(celula.uri_img_logo) };
                         url.CachingEnabled = false;
@@ -177,7 +179,14 @@ public partial class RelatorioCelulaPreenche : ContentPage
     async void ListCelulas_Refreshing(object sender, EventArgs e)
     {
         isCarregado = false;
-        await carregaCelulas();
+        try
+        {
+            await carregaCelulas();
+        }
+        catch (Exception) {
+            IsBusy = false;
+            await DisplayAlert("Falha em carregar os relatórios", "Verifique sua conexão.", "Ok");
+        }
         ListCelulas.EndRefresh();
     }
 }

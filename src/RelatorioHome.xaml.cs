@@ -14,6 +14,7 @@ namespace Koi
     {
         async void preencheRelatorios(object sender, EventArgs e)
         {
+            actvIndicator.IsVisible = true;
             actvIndicator.IsRunning = true;
             // PushAsync completes once the new page is shown, so the indicator spins only during
             // the transition.

@@ -89,7 +89,7 @@ namespace Koi
 		protected override bool OnBackButtonPressed()
 		{
 			back ();
-			return false;
+			return true;
 		}
 
 		private async void back()
@@ -112,6 +112,7 @@ namespace Koi
 						await DisplayAlert("Salvar relatório", "Relatório salvo com sucesso" , "ok");
 					}
 				}
+				Navigation.RemovePage (this);
 			}
 			catch(Exception e){
 				await DisplayAlert("Falha ao salvar o relatório", "Verifique sua conexão com a internet e tente novamente mais tarde" , "ok");
@@ -174,6 +175,7 @@ namespace Koi
 					case 4:
 						_ListMembrosInRelatorio [indexMemb].celebracao.presenca = false;
 						_ListMembrosInRelatorio [indexMemb].celebracao.motivo =Application.Current.Properties ["alteracao"].ToString ();
+						setLegendasMembro (_ListMembrosInRelatorio [indexMemb]);
 						break;
 					}
 					ListMembrosCelula.ItemsSource = _ListMembrosInRelatorio;
@@ -300,7 +302,7 @@ namespace Koi
 				relatorioResponse.membros = new List<MembroInRelatorio> ();
 				relatorioResponse.visitantes = new List<Visitante> ();
 
-				string a= this.nameMembros[tesoureiro.SelectedIndex];
+				string a= tesoureiro.SelectedIndex < 0 ? "" : this.nameMembros[tesoureiro.SelectedIndex];
 				foreach (MembroInRelatorio member in _ListMembrosInRelatorio) {
 					if (a.Equals (member.name)) {
 						relatorioResponse.nm_Tesoureiro = a;
@@ -425,6 +427,7 @@ namespace Koi
 			ListMembrosCelula.ItemsSource = _ListMembrosInRelatorio;
 			ListMembrosCelula.HeightRequest = getSizeOfAList (_ListMembrosInRelatorio.Count);
 
+			_ListVisitantes.Clear ();
 			foreach (var visit in visitantesJson) {
 				Visitante vis = visit.ToObject<Visitante> ();
 				_ListVisitantes.Add (vis);

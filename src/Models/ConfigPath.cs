@@ -4,6 +4,6 @@ namespace Koi.Models
     {
         public static string PathApp { get; set; }
 
-        public static string UrlServidor { get; set; } = "http://203.0.113.10";
+        public static string UrlServidor { get; set; } = "https://203.0.113.10";
     }
 }

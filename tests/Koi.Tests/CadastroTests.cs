@@ -55,6 +55,15 @@ namespace Koi.Tests
         }
 
         [Fact]
+        public void SemConexaoContaNaoCriadaAvisa()
+        {
+            using var celular = NoCadastro();
+            celular.Faz("type name Rute", "type user rute", "type email r@mail.example", "type confirmEmail r@mail.example", "type password s", "type confirmPassword s");
+            celular.SemConexao();
+            Assert.Contains("ALERT Erro | Não foi possível criar a conta tente novamente mais tarde. | Ok", celular.Faz("tap CRIAR"));
+        }
+
+        [Fact]
         public void VoltarDeixaOCadastro()
         {
             using var celular = NoCadastro();
@@ -104,6 +113,9 @@ namespace Koi.Tests
             using var celular = new Celular().Entra("novo", "senha1");
             celular.Faz("tap NÃO ENCONTREI MINHA IGREJA");
             Assert.Contains("== ListaIgrejas", celular.Faz("tap VOLTAR"));
+            celular.Faz("tap NÃO ENCONTREI MINHA IGREJA");
+            celular.SemConexao();
+            Assert.Contains("ALERT Falha em carregar as igrejas | Verifique sua conexão com a internet. | Ok", celular.Faz("tap VOLTAR"));
         }
 
         [Fact]

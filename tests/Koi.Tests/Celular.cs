@@ -91,6 +91,9 @@ namespace Koi.Tests
             Environment.SetEnvironmentVariable("PHONE_PICTURE", foto);
         }
 
+        /// <summary>The connection drops: the backend stops answering.</summary>
+        public void SemConexao() => Backend.Web.StopAsync().GetAwaiter().GetResult();
+
         public JsonObject Item(string lista, string id) => Backend.Db[lista].AsArray().OfType<JsonObject>().First(o => (string)o["_id"] == id);
 
         public void Dispose()

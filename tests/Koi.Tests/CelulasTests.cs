@@ -30,6 +30,18 @@ namespace Koi.Tests
         }
 
         [Fact]
+        public void SemConexaoAsListasAvisamEAsAbasFicam()
+        {
+            using var celular = new Celular().Entra("lider", "senha4");
+            celular.SemConexao();
+            Assert.Contains("ALERT Falha em abrir as células | Por favor verifique sua conexão com a internet e tente novamente | Ok", celular.Faz("refresh ListCelulas"));
+            Assert.Contains("- 0: defaultImgMinhaCelula.png | CELULA BETEL", celular.Faz("Ok", "show"));
+            Assert.Contains("ALERT Falha em carregar os relatórios | Verifique sua conexão. | Ok", celular.Faz("tab 1"));
+            Assert.Contains("ALERT Falha em carregar os relatórios | Verifique sua conexão. | Ok", celular.Faz("Ok", "refresh ListCelulas"));
+            Assert.Contains("== RelatorioCelulaPreenche", celular.Faz("Ok", "show"));
+        }
+
+        [Fact]
         public void MenuAbreOPerfilESairPedeNovoLoginERecarregaAsListas()
         {
             using var celular = new Celular().Entra("lider", "senha4");

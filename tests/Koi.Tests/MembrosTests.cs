@@ -22,6 +22,23 @@ namespace Koi.Tests
         }
 
         [Fact]
+        public void SemConexaoOsPedidosDosMembrosAvisamEOAppSegue()
+        {
+            using var celular = new Celular().Entra("lider", "senha4").NaCelula(0);
+            celular.Foto(new byte[] { 1, 2 });
+            celular.Faz("item ListCelulas 0", "tap TRILHO");
+            celular.SemConexao();
+            Assert.Contains("ALERT Falha ao alterar o trilho do membro | Verifique sua conexão e tente novamente mais tarde. | Ok", celular.Faz("item trilhoMembroList 1", "Sim"));
+            Assert.Contains("ALERT Falha ao Carregar membro | Verifique sua conexão e tente novamente mais tarde. | Ok", celular.Faz("Ok", "back", "item ListCelulas 1"));
+            Assert.Contains("== HubCelula2", celular.Faz("Ok"));
+            celular.Faz("tap ADICIONAR MEMBRO", "type name rute");
+            Assert.Contains("ALERT Erro | Não foi possível cadastrar o membro tente novamente mais tarde | Ok", celular.Faz("tap CADASTRAR NOVO MEMBRO"));
+            Assert.Contains("ALERT Erro | Não foi possível cadastrar o membro", celular.Faz("Ok", "tap CADASTRAR NOVO MEMBRO"));
+            celular.Faz("Ok", "back", "tap capa", "tap edit24px");
+            Assert.Contains("ALERT Atenção | Ocorreu uma falha por favor tente novamente mais tarde | ok", celular.Faz("Tirar uma foto"));
+        }
+
+        [Fact]
         public void InativarPerguntaEEnviaOMotivo()
         {
             using var celular = new Celular().Entra("lider", "senha4").NaCelula(0);

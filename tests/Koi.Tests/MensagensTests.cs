@@ -19,6 +19,28 @@ namespace Koi.Tests
         }
 
         [Fact]
+        public void SemConexaoMensagemNaoEnviadaAvisa()
+        {
+            using var celular = new Celular().Entra("colider", "senha5").NaCelula(0);
+            celular.Faz("tap ENVIAR MENSAGEM", "type conteudo Oi");
+            celular.SemConexao();
+            Assert.Contains("ALERT Erro | Mensagem não enviada, Houve um problema tente novamente mais tarde. | Ok", celular.Faz("tap ENVIAR"));
+        }
+
+        [Fact]
+        public void ExclusaoQueFalhaAvisaEAMensagemFica()
+        {
+            using var celular = new Celular().Entra("lider", "senha4").NaCelula(0);
+            celular.Faz("tap VER TODAS AS MENSAGENS");
+            celular.Backend.Db["celulas"][0]["messagens"].AsArray().RemoveAt(0);
+            Assert.Contains("ALERT Falha | Erro ao excluir a mensagem porfavor tente mais tarde. | Ok", celular.Faz("menu MessageList 1 Excluir"));
+            Assert.Contains("- 1: msgOpened.png | PAULA COLIDER | Lembrem do culto", celular.Faz("Ok", "show"));
+            celular.SemConexao();
+            Assert.Contains("ALERT Falha | Erro ao excluir a mensagem porfavor tente mais tarde. | Ok", celular.Faz("back", "menu MessageList 0 Excluir"));
+            Assert.Contains("- 0: msgClosed.png | PAULA COLIDER", celular.Faz("Ok", "show"));
+        }
+
+        [Fact]
         public void LiderLeAMensagemEElaDeixaDeSerNova()
         {
             using var celular = new Celular().Entra("lider", "senha4").NaCelula(0);

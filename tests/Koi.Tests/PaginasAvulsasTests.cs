@@ -17,6 +17,8 @@ namespace Koi.Tests
             Assert.Contains("== KoiPage \"\"\nBem-vindo ao Koi", celular.Abre(() => new KoiPage()));
             Assert.Contains("== ContatoPage \"CRIE UMA CONTA\"\nJunte-se ao Koi", celular.Abre(() => new Views.Login.ContatoPage()));
             Assert.Contains("== HubCelula \"\"", celular.Abre(() => new HubCelula()));
+            celular.SemConexao();
+            Assert.Contains("ALERT Falha ao carregar a palavra! | Verifique sua conexão com a internet. | Ok", celular.Abre(() => new Views.Celula.facilitacaodapalavra("c1")));
         }
     }
 }

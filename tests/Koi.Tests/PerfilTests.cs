@@ -65,6 +65,15 @@ namespace Koi.Tests
         }
 
         [Fact]
+        public void SemConexaoSenhaNaoTrocadaAvisa()
+        {
+            using var celular = NoPerfil();
+            celular.Faz("tap ALTERAR SENHA", "type senhaAtual senha4", "type novaSenha nova1", "type RepetNovaSenha nova1");
+            celular.SemConexao();
+            Assert.Contains("ALERT Falha em alterar a foto | Tente novamente mais tarde | Ok", celular.Faz("tap SALVAR"));
+        }
+
+        [Fact]
         public void SenhasDiferentesNaoSaoEnviadas()
         {
             using var celular = NoPerfil();

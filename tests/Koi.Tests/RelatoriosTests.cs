@@ -109,9 +109,25 @@ namespace Koi.Tests
         {
             using var celular = NoRelatorio();
             celular.Faz("type quantiaOferta 15");
-            Assert.Contains("ALERT Atenção | Deseja salvar o relatório antes de voltar? | Sim, Não", celular.Faz("back"));
+            var tela = celular.Faz("back");
+            Assert.Contains("ALERT Atenção | Deseja salvar o relatório antes de voltar? | Sim, Não", tela);
+            Assert.DoesNotContain("== RelatorioCelulaPreenche", tela);
             Assert.Contains("ALERT Salvar relatório | Relatório salvo com sucesso | ok", celular.Faz("Sim"));
             Assert.Equal("15.00", (string)celular.Item("relatorios", "rel5")["oferta"]);
+            Assert.Contains("== RelatorioCelulaPreenche", celular.Faz("ok"));
+            celular.Faz("item ListCelulas 0", "type quantiaOferta 30", "back");
+            Assert.Contains("== RelatorioCelulaPreenche", celular.Faz("Não"));
+            Assert.Equal("15.00", (string)celular.Item("relatorios", "rel5")["oferta"]);
+        }
+
+        [Fact]
+        public void VisitantesNaoSeRepetemQuandoORelatorioRecarrega()
+        {
+            using var celular = new Celular(seed => seed.Replace("\"oferta\": \"0\", \"membros\": [], \"visitantes\": []", "\"oferta\": \"0\", \"membros\": [], \"visitantes\": [{ \"nm_Visitante\": \"ANA\", \"tel_Visitante\": \"1199\" }]")).Entra("lider", "senha4");
+            celular.Faz("tab 1", "item ListCelulas 0");
+            Assert.Contains("== RelatorioToPreencher", celular.Faz("tap perfilPage.png", "Perfil", "tap Voltar"));
+            var tela = celular.Faz("show");
+            Assert.Single(Celular.LinhasDaTela(tela), l => l.EndsWith("ANA | 1199"));
         }
     }
 }

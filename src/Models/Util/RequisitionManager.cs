@@ -10,7 +10,7 @@ namespace Koi.Models.Util
     class RequisitionManager
     {
         string URL;
-        HttpClient _cliente = new System.Net.Http.HttpClient();
+        static HttpClient _cliente = new System.Net.Http.HttpClient();
         object req;
 
         public RequisitionManager(string URL, object req)

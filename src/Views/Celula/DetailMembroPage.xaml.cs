@@ -90,7 +90,9 @@ namespace Koi.Views.Celula
             catch (Exception e)
             {
 
-                throw e;
+                await DisplayAlert("Falha ao Carregar membro", "Verifique sua conexão e tente novamente mais tarde.", "Ok");
+                Navigation.RemovePage(this);
+                return;
             }
             trilhoMembro.Clear();
             foreach (trilho degrau in this.membroResponse.trilhos)
@@ -101,7 +103,7 @@ namespace Koi.Views.Celula
 
 
 
-        public async void alteraTrilhoMembro(trilho degrau)
+        public async System.Threading.Tasks.Task alteraTrilhoMembro(trilho degrau)
         {
             reqUpdateTrilhoMembro get = new reqUpdateTrilhoMembro()
             {
@@ -117,6 +119,8 @@ namespace Koi.Views.Celula
             {
                 JObject result = await rm.postReq();
                 bool success = result["success"].ToObject<bool>();
+                if (!success)
+                    await DisplayAlert("Falha ao alterar o trilho do membro", "Tente novamente mais tarde.", "Ok");
             }
             catch (Exception e)
             {
@@ -282,7 +286,7 @@ namespace Koi.Views.Celula
             {
                 try
                 {
-                    this.alteraTrilhoMembro(degrau);
+                    await this.alteraTrilhoMembro(degrau);
                 }
                 catch (Exception ex)
                 {

@@ -33,7 +33,7 @@ namespace Koi.Views.Celula
             NameMembro = Xamarin.Forms.Application.Current.Properties["nameMembro"].ToString();
         }
 
-        private async void enviaessage()
+        private async System.Threading.Tasks.Task enviaessage()
         {
             string conteudoString = "";
 
@@ -64,16 +64,16 @@ namespace Koi.Views.Celula
             
         }
 
-        private void Button_Clicked(object sender, EventArgs e)
+        private async void Button_Clicked(object sender, EventArgs e)
         {
             try
             {
-                enviaessage();
+                await enviaessage();
             }
             catch (Exception)
             {
 
-                DisplayAlert("Erro", "Mensagem não enviada, Houve um problema tente novamente mais tarde.", "Ok");
+                await DisplayAlert("Erro", "Mensagem não enviada, Houve um problema tente novamente mais tarde.", "Ok");
             }
             
         }

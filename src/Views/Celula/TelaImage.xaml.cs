@@ -121,10 +121,11 @@ namespace Koi.Views.Celula
         }
         private async void getFoto(bool isCamera)
         {
-            
+            try
+            {
                 await CrossMedia.Current.Initialize();
 
-                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported)
+                if (isCamera && (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported))
                 {
                     DisplayAlert("No Camera", ":( No camera available.", "OK");
                     return;
@@ -161,7 +162,13 @@ namespace Koi.Views.Celula
                     await sendImageToServer(imageBase64);
 
                 }
-           
+            }
+            catch (Exception)
+            {
+                isLoading = false;
+                teste.IsVisible = false;
+                await DisplayAlert("Atenção", "Ocorreu uma falha por favor tente novamente mais tarde", "ok");
+            }
         }
         private void takeFoto(object sender, EventArgs e)
         {

@@ -82,6 +82,8 @@ namespace Koi.Views.Celula
                 JObject res = await r.postReq();
 
                 Boolean success = res["success"].ToObject<Boolean>();
+                if (!success)
+                    throw new Exception(res["message"] + "");
             }
             catch (Exception e)
             {

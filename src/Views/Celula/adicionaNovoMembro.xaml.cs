@@ -30,23 +30,24 @@ namespace Koi.Views.Celula
 			sexo.SelectedIndex = 0;
 		}
 
-		void cadastraMembro (object sender, EventArgs e)
+		async void cadastraMembro (object sender, EventArgs e)
 		{
 			try 
 			{
 				if (!isCadastrando) 
 				{
-					cadastraMembro ();
+					await cadastraMembro ();
 				}
 			}
 			catch (Exception)
 			{
-				DisplayAlert ("Erro", "Não foi possível cadastrar o membro tente novamente mais tarde", "Ok");
+				isCadastrando = false;
+				await DisplayAlert ("Erro", "Não foi possível cadastrar o membro tente novamente mais tarde", "Ok");
 			}
 		
 		}
 
-		async public void cadastraMembro ()
+		async public System.Threading.Tasks.Task cadastraMembro ()
 		{
 			isCadastrando = true;
 			if (name.Text == null || "".Equals (name.Text)) {

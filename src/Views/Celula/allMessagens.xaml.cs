@@ -57,8 +57,12 @@ namespace Koi.Views.Celula
 
             try
             {
-                await deletarMessage(msgSelectedTodelete._id);
-                Mensagens.Remove(msgSelectedTodelete);
+                if (await deletarMessage(msgSelectedTodelete._id))
+                {
+                    Mensagens.Remove(msgSelectedTodelete);
+                    nMessagens.Text = Mensagens.Count.ToString();
+                    nNaoLidas.Text = Mensagens.Count(m => m._isNew).ToString();
+                }
             }
             catch (Exception ex)
             {
@@ -77,7 +81,7 @@ namespace Koi.Views.Celula
             MessageList.ItemsSource = getAllMessages(e.NewTextValue.ToUpper());
         }
 
-        private async Task deletarMessage(String idMsg)
+        private async Task<Boolean> deletarMessage(String idMsg)
         {
             reqAtualizaStsMessage req = new reqAtualizaStsMessage
             {
@@ -94,10 +98,12 @@ namespace Koi.Views.Celula
             if (jsonResult["success"].ToObject<Boolean>())
             {
                 await DisplayAlert("Atenção", "Mensagem excluida com sucesso", "Ok");
+                return true;
             }
             else
             {
                 await DisplayAlert("Falha", "Erro ao excluir a mensagem porfavor tente mais tarde.", "Ok");
+                return false;
             }
 
         }

@@ -23,9 +23,16 @@ namespace Koi.Views.Celula
             InitializeComponent();
             inicializaVariaveis();
         }
-        protected override void OnAppearing()
+        protected override async void OnAppearing()
         {
-            getFacilitacao();
+            try
+            {
+                await getFacilitacao();
+            }
+            catch (Exception)
+            {
+                await DisplayAlert("Falha ao carregar a palavra!", "Verifique sua conexão com a internet.", "Ok");
+            }
         }
 
         public void inicializaVariaveis()
@@ -34,7 +41,7 @@ namespace Koi.Views.Celula
             this.baseUsed = App.Current.Properties["baseUsed"].ToString();
         }
 
-        private async void getFacilitacao() {
+        private async System.Threading.Tasks.Task getFacilitacao() {
             reqPalavraCelula req = new reqPalavraCelula() {
                 baseUsed=this.baseUsed,
                 _id_Celula = this._id_Celula,

@@ -28,9 +28,18 @@ namespace Koi.Views.Login
          
         }
 
-        protected override void OnAppearing()
+        protected override async void OnAppearing()
         {
-            carregaCelulas();
+            try
+            {
+                await carregaCelulas();
+            }
+            catch (Exception)
+            {
+                ativictIndicator.IsRunning = false;
+                ativictIndicator.IsVisible = false;
+                await DisplayAlert("Falha em carregar as igrejas", "Verifique sua conexão com a internet.", "Ok");
+            }
         }
 
         public void inicializaVariaveis() {
@@ -38,7 +47,7 @@ namespace Koi.Views.Login
             baseUsed = Application.Current.Properties["baseUsed"].ToString();
         }
 
-        private async void carregaCelulas()
+        private async System.Threading.Tasks.Task carregaCelulas()
         {
             reqBasaToken req = new reqBasaToken();
             req.baseUsed = baseUsed;

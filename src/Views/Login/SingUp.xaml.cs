@@ -21,7 +21,7 @@ namespace Koi.Views.Login
 			
 			if (checkCampos()) {
 				try{
-					cadastraUser ();
+					await cadastraUser ();
 				}catch(Exception mensagemErro){
 
 					await DisplayAlert("Erro", "Não foi possível criar a conta tente novamente mais tarde.", "Ok");
@@ -62,7 +62,7 @@ namespace Koi.Views.Login
 		
 		}
 
-		public async void cadastraUser(){
+		public async System.Threading.Tasks.Task cadastraUser(){
 		
 			var nameGet = name.Text;
 			var userGet = user.Text;

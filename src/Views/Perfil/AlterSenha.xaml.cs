@@ -38,7 +38,7 @@ namespace Koi.Views.Perfil
 
 
 
-        private async void alterData()
+        private async System.Threading.Tasks.Task alterData()
         {
             try
             {
@@ -80,15 +80,15 @@ namespace Koi.Views.Perfil
             Navigation.PopModalAsync();
         }
 
-        void Button_Clicked(object sender, EventArgs e)
+        async void Button_Clicked(object sender, EventArgs e)
         {
             try{
                 if (checkSenhas())
-                    alterData();
+                    await alterData();
                 else
                     DisplayAlert("Erro", "senhas informadas não são iguais", "Ok");
             }catch (Exception exe){
-                DisplayAlert("Falha em alterar a foto", "Tente novamente mais tarde", "Ok"); 
+                await DisplayAlert("Falha em alterar a foto", "Tente novamente mais tarde", "Ok"); 
             }
         }
     }

@@ -94,7 +94,7 @@ namespace Koi.Views.Perfil
         }
         void alteraFotoPerfil(object sender, EventArgs e)
         {
-            if (ImgPerfil.Source.Equals("addNewFoto.png"))
+            if (ImgPerfil.Source is FileImageSource semFoto && semFoto.File == "addNewFoto.png")
             {
                 try
                 {

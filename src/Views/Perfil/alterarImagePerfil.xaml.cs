@@ -92,22 +92,22 @@ namespace Koi.Views.Perfil
             return Convert.ToBase64String(arrayByte);
         }
 
-        private async void askOptions()
+        private async Task askOptions()
         {
             var escolha = await DisplayAlert("Atenção", "Escolha:", "Tirar uma foto", "Escolher na galeria");
 
             if (escolha)
             {
-                getFoto(true);
+                await getFoto(true);
             }
             else
             {
-                getFoto(false);
+                await getFoto(false);
             }
 
         }
 
-        private async void getFoto(bool isCamera)
+        private async Task getFoto(bool isCamera)
         {
             await CrossMedia.Current.Initialize();
 
@@ -159,17 +159,17 @@ namespace Koi.Views.Perfil
 
         }
 
-        void takeFoto(object sender, EventArgs e)
+        async void takeFoto(object sender, EventArgs e)
         {
 
             try
             {
-                askOptions();
+                await askOptions();
             }
             catch(Exception)
             {
 
-                DisplayAlert("Falha em alterar a foto", "Tente novamente mais tarde", "Ok");
+                await DisplayAlert("Falha em alterar a foto", "Tente novamente mais tarde", "Ok");
             }
         }
 
