@@ -12,7 +12,7 @@ namespace Koi
         public string nm_Congregacao { get; set; }
         public DateTime dt_cad { get; set; }
         public string uri_img_logo { get; set; }
-        public ImageSource ParsedurILogo { get; set; }
+        public ImageSource parsedLogo { get; set; }
         public bool sts_Relatorio { get; set; }
         public string statusRelatorioUri { get; set; }
         public string statusRelatorioDs { get; set; }

@@ -509,11 +509,11 @@ namespace Koi
 
 		private void setSizeOfList(int cont)
 		{
-			int a = cont * 25;
-			stackCelebracao.HeightRequest = a;
-			stackCelula.HeightRequest = a;
-			stackDiscipulado.HeightRequest = a;
-			stackTadel.HeightRequest = a;
+			int altura = cont * 25;
+			stackCelebracao.HeightRequest = altura;
+			stackCelula.HeightRequest = altura;
+			stackDiscipulado.HeightRequest = altura;
+			stackTadel.HeightRequest = altura;
 		}
 
 		private void Handle_SelectedIndexChanged(object sender, System.EventArgs e)

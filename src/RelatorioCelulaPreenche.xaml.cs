@@ -113,25 +113,25 @@ public partial class RelatorioCelulaPreenche : ContentPage
 
             var httpRequestMessage = new HttpRequestMessage(HttpMethod.Post, URL);
             httpRequestMessage.Content = new StringContent(json, Encoding.UTF8, "application/json");
-			var reqs = await _cliente.SendAsync(httpRequestMessage);
+			var response = await _cliente.SendAsync(httpRequestMessage);
 
-            var result = await reqs.Content.ReadAsStringAsync();
+            var result = await response.Content.ReadAsStringAsync();
 
             var jArray = JObject.Parse(result)["response"].Children();
             _celulas = new ObservableCollection<CelulasToListRelatorios>();
-                foreach (JToken var in jArray)
+                foreach (JToken celulaJson in jArray)
                 {
-                    var celula = var.ToObject<CelulasToListRelatorios>();
+                    var celula = celulaJson.ToObject<CelulasToListRelatorios>();
                     if (!string.IsNullOrEmpty(celula.uri_img_logo))
                     {
-                        var url = new UriImageSource { Uri = new Uri(celula.uri_img_logo) };
-                        url.CachingEnabled = false;
-                        celula.ParsedurILogo = url;
+                        var uriLogo = new UriImageSource { Uri = new Uri(celula.uri_img_logo) };
+                        uriLogo.CachingEnabled = false;
+                        celula.parsedLogo = uriLogo;
                     }
                     else
                     {
                         ImageSource incorrectImage = "defaultImgMinhaCelula.png";
-                        celula.ParsedurILogo = incorrectImage;
+                        celula.parsedLogo = incorrectImage;
                     }
                     if (celula.sts_Relatorio)
                     {

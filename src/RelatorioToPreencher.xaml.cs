@@ -37,7 +37,7 @@ namespace Koi
 		public String celebracaoJ = "relatorioCelebracaoJ.png";
 		public String celebracaoNJ = "relatorioCelebracaoNJ.png";
 
-		public int id_Selected_Membro = -1;
+		public int indexSelectedMembro = -1;
 		int indexMemb = 0;
 		int tipoAlteracao = 0;
 
@@ -49,9 +49,9 @@ namespace Koi
 		private bool isRoll;
 		private string idCelula;
 		private string token;
-		public RelatorioToPreencher (int _id_Membro, int tipoAlteracao= 0, String idCelula=null, String justificativa=null, ObservableCollection<MembroInRelatorio> _ListMembrosInRelatorio=null, Relatorio relatorioResponse=null)
+		public RelatorioToPreencher (int indexMembro, int tipoAlteracao= 0, String idCelula=null, String justificativa=null, ObservableCollection<MembroInRelatorio> _ListMembrosInRelatorio=null, Relatorio relatorioResponse=null)
 		{
-			id_Selected_Membro = _id_Membro;
+			indexSelectedMembro = indexMembro;
 			this.idCelula = idCelula;
 
 			InitializeComponent();
@@ -147,8 +147,8 @@ namespace Koi
 					}
 
 				}
-				if (id_Selected_Membro != -1) {
-					carregaMembroBox (_ListMembrosInRelatorio [id_Selected_Membro]);
+				if (indexSelectedMembro != -1) {
+					carregaMembroBox (_ListMembrosInRelatorio [indexSelectedMembro]);
 
 				}
 
@@ -302,10 +302,10 @@ namespace Koi
 				relatorioResponse.membros = new List<MembroInRelatorio> ();
 				relatorioResponse.visitantes = new List<Visitante> ();
 
-				string a= tesoureiro.SelectedIndex < 0 ? "" : this.nameMembros[tesoureiro.SelectedIndex];
+				string nameTesoureiro= tesoureiro.SelectedIndex < 0 ? "" : this.nameMembros[tesoureiro.SelectedIndex];
 				foreach (MembroInRelatorio member in _ListMembrosInRelatorio) {
-					if (a.Equals (member.name)) {
-						relatorioResponse.nm_Tesoureiro = a;
+					if (nameTesoureiro.Equals (member.name)) {
+						relatorioResponse.nm_Tesoureiro = nameTesoureiro;
 						relatorioResponse._id_Tesoureiro = member._id;
 					}
 				}
@@ -489,16 +489,16 @@ namespace Koi
 		{
 			if(ListMembrosCelula.SelectedItem is MembroInRelatorio)
 			{
-				int a = _ListMembrosInRelatorio.IndexOf (ListMembrosCelula.SelectedItem as MembroInRelatorio);
-				alteraMembroJustificativa (a, 1, foiCelula.IsToggled);
-				alteraMembroJustificativa (a, 2, foiDisci.IsToggled);
-				alteraMembroJustificativa (a, 3, foiTadel.IsToggled);
-				alteraMembroJustificativa (a, 4, foiCelebracao.IsToggled);
-			}else if (id_Selected_Membro != -1) {
-				alteraMembroJustificativa (id_Selected_Membro, 1, foiCelula.IsToggled);
-				alteraMembroJustificativa (id_Selected_Membro, 2, foiDisci.IsToggled);
-				alteraMembroJustificativa (id_Selected_Membro, 3, foiTadel.IsToggled);
-				alteraMembroJustificativa (id_Selected_Membro, 4, foiCelebracao.IsToggled);
+				int indexMembro = _ListMembrosInRelatorio.IndexOf (ListMembrosCelula.SelectedItem as MembroInRelatorio);
+				alteraMembroJustificativa (indexMembro, 1, foiCelula.IsToggled);
+				alteraMembroJustificativa (indexMembro, 2, foiDisci.IsToggled);
+				alteraMembroJustificativa (indexMembro, 3, foiTadel.IsToggled);
+				alteraMembroJustificativa (indexMembro, 4, foiCelebracao.IsToggled);
+			}else if (indexSelectedMembro != -1) {
+				alteraMembroJustificativa (indexSelectedMembro, 1, foiCelula.IsToggled);
+				alteraMembroJustificativa (indexSelectedMembro, 2, foiDisci.IsToggled);
+				alteraMembroJustificativa (indexSelectedMembro, 3, foiTadel.IsToggled);
+				alteraMembroJustificativa (indexSelectedMembro, 4, foiCelebracao.IsToggled);
 			}
 			CedulaMembro.IsVisible = false;
 			otimo.IsVisible = true;
@@ -599,38 +599,38 @@ namespace Koi
 			}
 		}
 
-		public void alteraMembroJustificativa(int _id_Membro, int tipoAlteracao, Boolean presenca)
+		public void alteraMembroJustificativa(int indexMembro, int tipoAlteracao, Boolean presenca)
 		{
 			MembroInRelatorio membroAlterado = new MembroInRelatorio();
 			switch (tipoAlteracao)
 			{
 			case 1:
-				membroAlterado = _ListMembrosInRelatorio [_id_Membro];
+				membroAlterado = _ListMembrosInRelatorio [indexMembro];
 
 				membroAlterado.celula.presenca = presenca;
 				setLegendasMembro (membroAlterado);
-				_ListMembrosInRelatorio [_id_Membro] = membroAlterado;
+				_ListMembrosInRelatorio [indexMembro] = membroAlterado;
 				break;
 			case 2:
-				membroAlterado = _ListMembrosInRelatorio [_id_Membro];
+				membroAlterado = _ListMembrosInRelatorio [indexMembro];
 
 				membroAlterado.discipulado.presenca = presenca;
 				setLegendasMembro (membroAlterado);
-				_ListMembrosInRelatorio [_id_Membro] = membroAlterado;
+				_ListMembrosInRelatorio [indexMembro] = membroAlterado;
 				break;
 			case 3:
-				membroAlterado = _ListMembrosInRelatorio [_id_Membro];
+				membroAlterado = _ListMembrosInRelatorio [indexMembro];
 
 				membroAlterado.tadel.presenca = presenca;
 				setLegendasMembro (membroAlterado);
-				_ListMembrosInRelatorio [_id_Membro] = membroAlterado;
+				_ListMembrosInRelatorio [indexMembro] = membroAlterado;
 				break;
 			case 4:
-				membroAlterado = _ListMembrosInRelatorio [_id_Membro];
+				membroAlterado = _ListMembrosInRelatorio [indexMembro];
 
 				membroAlterado.celebracao.presenca = presenca;
 				setLegendasMembro (membroAlterado);
-				_ListMembrosInRelatorio [_id_Membro] = membroAlterado;
+				_ListMembrosInRelatorio [indexMembro] = membroAlterado;
 				break;
 			default:
 				return;

@@ -18,17 +18,17 @@ namespace Koi
 
             // Each tab has its own NavigationPage, so pages pushed inside one tab stack only there
             // and leave the other tabs' history untouched.
-            NavigationPage scanTab = new NavigationPage(new AllCelulas()) { BarBackgroundColor = Color.FromHex("#3399CC"), BarTextColor = Color.White };
-            scanTab.Icon = "celulaIcon.png";
-            Children.Add(scanTab);
+            NavigationPage celulasTab = new NavigationPage(new AllCelulas()) { BarBackgroundColor = Color.FromHex("#3399CC"), BarTextColor = Color.White };
+            celulasTab.Icon = "celulaIcon.png";
+            Children.Add(celulasTab);
 
-            NavigationPage ntscTab = new NavigationPage(new RelatorioCelulaPreenche()) { BarBackgroundColor = Color.FromHex("#3399CC"), BarTextColor = Color.White };
-            ntscTab.Icon = "relatorioIcon.png";
-            Children.Add(ntscTab);
+            NavigationPage relatoriosTab = new NavigationPage(new RelatorioCelulaPreenche()) { BarBackgroundColor = Color.FromHex("#3399CC"), BarTextColor = Color.White };
+            relatoriosTab.Icon = "relatorioIcon.png";
+            Children.Add(relatoriosTab);
 
-            NavigationPage bbTab = new NavigationPage(new Koi.Views.Aniversariantes.Aniversariantes()) { BarBackgroundColor = Color.FromHex("#3399CC"), BarTextColor = Color.White };
-            bbTab.Icon = "birthBig.png";
-            Children.Add(bbTab);
+            NavigationPage aniversariantesTab = new NavigationPage(new Koi.Views.Aniversariantes.Aniversariantes()) { BarBackgroundColor = Color.FromHex("#3399CC"), BarTextColor = Color.White };
+            aniversariantesTab.Icon = "birthBig.png";
+            Children.Add(aniversariantesTab);
         }
     }
 }

@@ -80,8 +80,8 @@ public partial class login : ContentPage
 			httpRequestMessage.Content = new StringContent(json, Encoding.UTF8, "application/json");
 
 
-			var _reqs = await _cliente.SendAsync(httpRequestMessage);
-            var result = await _reqs.Content.ReadAsStringAsync();
+			var response = await _cliente.SendAsync(httpRequestMessage);
+            var result = await response.Content.ReadAsStringAsync();
 
             var retorno = JObject.Parse(result);
 

@@ -16,9 +16,9 @@ namespace Koi.Views.Aniversariantes
         string token;
         string baseUsed;
 	    string _id_Celula;
-        List<string> list = new List<string>() { "Janeiro", "Fevereiro", "Março", "Abril", "Maio", "Junho", "Julho", "Agosto", "Setembro", "Outubro", "Novembro", "Dezembro" };
-        ObservableCollection<Models.Entidades.Aniversariante> anievrsariantesMes = new ObservableCollection<Models.Entidades.Aniversariante>();
-        ObservableCollection<Models.Entidades.Aniversariante> anievrsariantesDia = new ObservableCollection<Models.Entidades.Aniversariante>();
+        List<string> meses = new List<string>() { "Janeiro", "Fevereiro", "Março", "Abril", "Maio", "Junho", "Julho", "Agosto", "Setembro", "Outubro", "Novembro", "Dezembro" };
+        ObservableCollection<Models.Entidades.Aniversariante> aniversariantesMes = new ObservableCollection<Models.Entidades.Aniversariante>();
+        ObservableCollection<Models.Entidades.Aniversariante> aniversariantesDia = new ObservableCollection<Models.Entidades.Aniversariante>();
 		
         public Aniversariantes()
         {
@@ -29,7 +29,7 @@ namespace Koi.Views.Aniversariantes
 
         protected override void OnAppearing()
         {
-            getFacilitacao();
+            getAniversariantes();
         }
 
         public void inicializaVariaveis()
@@ -40,7 +40,7 @@ namespace Koi.Views.Aniversariantes
 
         private void setPage(int indexMes)
         {
-            Title = "Mês de "+list[indexMes];
+            Title = "Mês de "+meses[indexMes];
         }
 
         async void PerfilClicked(System.Object sender, System.EventArgs e)
@@ -74,38 +74,38 @@ namespace Koi.Views.Aniversariantes
             niverDia.IsVisible = false;
         }
 
-        async void getFacilitacao()
+        async void getAniversariantes()
         {
 			var req = new Koi.Models.Util.reqBasaToken { baseUsed = this.baseUsed, token=this.token };
-			JObject obj1 = await new RequisitionManager(Models.configPath.UrlServidor + "/membro/getAniversariantes", req).postReq();
-            var ret = obj1["success"].ToObject<bool>();
-            var mes = obj1["mes"].ToObject< int >();
+			JObject retorno = await new RequisitionManager(Models.configPath.UrlServidor + "/membro/getAniversariantes", req).postReq();
+            var ret = retorno["success"].ToObject<bool>();
+            var mes = retorno["mes"].ToObject< int >();
            
-            anievrsariantesMes = new ObservableCollection<Models.Entidades.Aniversariante>();
-            anievrsariantesDia = new ObservableCollection<Models.Entidades.Aniversariante>();
+            aniversariantesMes = new ObservableCollection<Models.Entidades.Aniversariante>();
+            aniversariantesDia = new ObservableCollection<Models.Entidades.Aniversariante>();
 
             if (ret)
             {
-                var responseDia = obj1["responseDia"].Children();
-                var responseMes = obj1["responseMes"].Children();
+                var responseDia = retorno["responseDia"].Children();
+                var responseMes = retorno["responseMes"].Children();
 
                 foreach (var item in responseDia)
                 {
                     var aniv =  item.ToObject<Models.Entidades.Aniversariante>();
                     if (("".Equals(aniv.uri_Img_perfil)) || aniv.uri_Img_perfil == null)
                         aniv.uri_Img_perfil = "defaultPerfil.png";
-                    anievrsariantesDia.Add(aniv);
+                    aniversariantesDia.Add(aniv);
                 }
                 foreach (var item in responseMes)
                 {
                     var aniv = item.ToObject<Models.Entidades.Aniversariante>();
                     if (("".Equals(aniv.uri_Img_perfil)) || aniv.uri_Img_perfil == null)
                         aniv.uri_Img_perfil = "defaultPerfil.png";
-                    anievrsariantesMes.Add(aniv);
+                    aniversariantesMes.Add(aniv);
                 }
                 setPage(mes);
-                niverDia.ItemsSource = anievrsariantesDia;
-                niverMes.ItemsSource = anievrsariantesMes;
+                niverDia.ItemsSource = aniversariantesDia;
+                niverMes.ItemsSource = aniversariantesMes;
             }
 		}
 

@@ -33,7 +33,7 @@ namespace Koi.Views.Celula
             NameMembro = Xamarin.Forms.Application.Current.Properties["nameMembro"].ToString();
         }
 
-        private async System.Threading.Tasks.Task enviaessage()
+        private async System.Threading.Tasks.Task enviaMessage()
         {
             string conteudoString = "";
 
@@ -68,7 +68,7 @@ namespace Koi.Views.Celula
         {
             try
             {
-                await enviaessage();
+                await enviaMessage();
             }
             catch (Exception)
             {

@@ -182,7 +182,7 @@ namespace Koi.Views.Celula
             // round trip.
             isLoading = true;
             teste.IsVisible = true;
-            var bodyObjectLogin = new reqEnviaImageToServer
+            var reqImage = new reqEnviaImageToServer
             {
                 baseUsed = this.baseUsed,
                 token = this.token,
@@ -190,7 +190,7 @@ namespace Koi.Views.Celula
                 image64 = image,
                 isLogo = this.isLogo
             };
-            var json = JsonConvert.SerializeObject(bodyObjectLogin);
+            var json = JsonConvert.SerializeObject(reqImage);
 
             var request = new HttpRequestMessage(HttpMethod.Post, URLInsertImage);
             request.Content = new StringContent(json, System.Text.Encoding.UTF8, "application/json");

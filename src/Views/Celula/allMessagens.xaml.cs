@@ -91,8 +91,8 @@ namespace Koi.Views.Celula
                 token = this.token
             };
 
-            var RequisitionManager = new RequisitionManager(Models.configPath.UrlServidor + "/message/delete", req);
-            JObject jsonResult = await RequisitionManager.postReq();
+            var requisitionManager = new RequisitionManager(Models.configPath.UrlServidor + "/message/delete", req);
+            JObject jsonResult = await requisitionManager.postReq();
 
 
             if (jsonResult["success"].ToObject<Boolean>())

@@ -56,13 +56,13 @@ namespace Koi.Views.Celula
                 PalavraCelula p = j["response"].ToObject<PalavraCelula>();
                 Titulo.Text = p.title;
                 data.Text = p.dt_Cad.ToString();
-                ObservableCollection<palavra> misturinha = new ObservableCollection<palavra>();
+                ObservableCollection<palavra> palavras = new ObservableCollection<palavra>();
 
                 foreach(palavra palavra in p.palavras)
                 {
-                    misturinha.Add(palavra);
+                    palavras.Add(palavra);
                 }
-                ListCelulas.ItemsSource = misturinha;
+                ListCelulas.ItemsSource = palavras;
             }
         }
     }

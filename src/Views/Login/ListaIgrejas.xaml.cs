@@ -32,7 +32,7 @@ namespace Koi.Views.Login
         {
             try
             {
-                await carregaCelulas();
+                await carregaIgrejas();
             }
             catch (Exception)
             {
@@ -47,7 +47,7 @@ namespace Koi.Views.Login
             baseUsed = Application.Current.Properties["baseUsed"].ToString();
         }
 
-        private async System.Threading.Tasks.Task carregaCelulas()
+        private async System.Threading.Tasks.Task carregaIgrejas()
         {
             reqBasaToken req = new reqBasaToken();
             req.baseUsed = baseUsed;
@@ -63,12 +63,12 @@ namespace Koi.Views.Login
                 foreach (JToken item in response)
                 {
                     
-                    IgrejaDB igrejadummy = item.ToObject<IgrejaDB>();
-                    if (String.IsNullOrEmpty(igrejadummy.uri_img_logo))
+                    IgrejaDB igreja = item.ToObject<IgrejaDB>();
+                    if (String.IsNullOrEmpty(igreja.uri_img_logo))
                     {
-                        igrejadummy.uri_img_logo = "logoIgrejaDef.png";
+                        igreja.uri_img_logo = "logoIgrejaDef.png";
                     }
-                    _ListaIgrejas.Add(igrejadummy);
+                    _ListaIgrejas.Add(igreja);
                 }
                 ListIgrejas.ItemsSource = _ListaIgrejas;
                 ativictIndicator.IsRunning = false;
