@@ -142,8 +142,7 @@ namespace Koi
 					}
 					else
 					{
-						ImageSource defPerfil = "defaultImgMinhaCelula.png";
-						res.parsedPerfil = defPerfil;
+						res.parsedPerfil = "defaultImgMinhaCelula.png";
 					}
 					_celulas.Add(res);
 

@@ -265,7 +265,7 @@ namespace Koi
             DateTimeAxis eixoDatas = new DateTimeAxis
             {
                 TextColor = OxyColors.Black,
-                MajorTickSize = Double.Parse("8"),
+                MajorTickSize = 8,
                 AbsoluteMinimum = DateTimeAxis.ToDouble(datacomeco),
                 AxislineStyle = LineStyle.Dash,
                 IsZoomEnabled = false,

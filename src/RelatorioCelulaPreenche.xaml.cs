@@ -108,8 +108,7 @@ public partial class RelatorioCelulaPreenche : ContentPage
         }
         if (!isCarregado) {
             IsBusy = true;
-            var _vals = new reqBasaToken() { baseUsed = baseUsed, token = token };
-            var json = JsonConvert.SerializeObject(_vals);
+            var json = JsonConvert.SerializeObject(new reqBasaToken() { baseUsed = baseUsed, token = token });
 
             var httpRequestMessage = new HttpRequestMessage(HttpMethod.Post, URL);
             httpRequestMessage.Content = new StringContent(json, Encoding.UTF8, "application/json");
@@ -130,8 +129,7 @@ public partial class RelatorioCelulaPreenche : ContentPage
                     }
                     else
                     {
-                        ImageSource incorrectImage = "defaultImgMinhaCelula.png";
-                        celula.parsedLogo = incorrectImage;
+                        celula.parsedLogo = "defaultImgMinhaCelula.png";
                     }
                     if (celula.sts_Relatorio)
                     {

@@ -64,7 +64,6 @@ namespace Koi
 			ListaVisitantes.ItemsSource = _ListVisitantes;
 
 			ListaVisitantes.HeightRequest = getSizeOfAList (_ListVisitantes.Count);
-			int a = Navigation.NavigationStack.Count;
 			if(_ListMembrosInRelatorio != null)
 			{
 				ola.IsVisible = false;
@@ -296,9 +295,6 @@ namespace Koi
 				} else {
 					relatorioResponse.oferta = "0";
 				}
-				var idS = ListaVisitantes.ItemsSource as List<Visitante>;
-
-				relatorioResponse.visitantes = idS;
 				relatorioResponse.membros = new List<MembroInRelatorio> ();
 				relatorioResponse.visitantes = new List<Visitante> ();
 
@@ -759,7 +755,7 @@ namespace Koi
 
 		private void calculaTamanhoField()
 		{
-			Int32 parte = (int)Math.Truncate((double)(justHouveCelula.Text.Length / 34)) + 1;
+			Int32 parte = justHouveCelula.Text.Length / 34 + 1;
 			var resultado = parte * 40;
 			justHouveCelula.HeightRequest = resultado;
 		}

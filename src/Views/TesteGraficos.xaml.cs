@@ -19,7 +19,7 @@ namespace Koi.Views
 			var tresSemanasAtras = DateTime.Now.AddDays(-21);
 			var duasSemanasAtras = DateTime.Now.AddDays(-14);
 			var umaSemanaAtras = DateTime.Now.AddDays(-7);
-			var hoje = DateTime.Now.AddDays(0);
+			var hoje = DateTime.Now;
 			var daquiCincoDias = DateTime.Now.AddDays(5);
 
 			var pontos = new List<DataPoint>

@@ -43,16 +43,12 @@ namespace Koi.Views.Celula
 
         private void setDataDosBotoes()
         {
-            String bnt1text = dates[0].Day.ToString() + "/" + dates[0].Month.ToString();
-            bnt1.Text = bnt1text;
-            String bnt2text = dates[1].Day.ToString() + "/" + dates[1].Month.ToString();
-            bnt2.Text = bnt2text;
+            bnt1.Text = dates[0].Day.ToString() + "/" + dates[0].Month.ToString();
+            bnt2.Text = dates[1].Day.ToString() + "/" + dates[1].Month.ToString();
 
-            String bnt3text = dates[2].Day.ToString() + "/" + dates[2].Month.ToString();
-            bnt3.Text = bnt3text;
+            bnt3.Text = dates[2].Day.ToString() + "/" + dates[2].Month.ToString();
 
-            String bnt4text = dates[3].Day.ToString() + "/" + dates[3].Month.ToString();
-            bnt4.Text = bnt4text;
+            bnt4.Text = dates[3].Day.ToString() + "/" + dates[3].Month.ToString();
         }
 
         public void setPage()

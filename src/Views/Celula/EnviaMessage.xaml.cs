@@ -35,15 +35,12 @@ namespace Koi.Views.Celula
 
         private async System.Threading.Tasks.Task enviaMessage()
         {
-            string conteudoString = "";
-
-            conteudoString = conteudo.Text;
        
 
             
             reqEnviaMessage reqJsonMensagem = new reqEnviaMessage {
                 baseUsed = baseUsed,
-                conteudo = conteudoString,
+                conteudo = conteudo.Text,
                 _id_Cel = celula._id,
                 _id_enviadaPor = _id_Membro,
                 enviadaPor = NameMembro,

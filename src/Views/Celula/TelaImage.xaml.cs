@@ -81,7 +81,6 @@ namespace Koi.Views.Celula
         }
         private void setView()
         {
-            var p = configPath.PathApp;
             // Exactly one of the two stacks is visible: a null source shows the prompt, and any
             // other source shows the picture.
             if (imageSource == null)

@@ -54,13 +54,6 @@ namespace Koi.Views.Celula
 				await DisplayAlert ("Atenção", "Você não escreveu um nome para o membro.", "Ok");
 				isCadastrando = false;
 			} else {
-				var name_tmp = name.Text.ToUpper ();
-				var telefone_tmp = telefone.Text;
-				var email_tmp = email.Text;
-				var data_nasc_tmp = data_Nasc.Date;
-				var encontro_tmp = encontro.IsToggled;
-				var batizado_tmp = batizado.IsToggled;
-				var estcivil_tmp = estadoCivil.SelectedIndex;
 				string sexo_tmp;
 				if (sexo.SelectedIndex == 0) {
 					sexo_tmp = "M";
@@ -72,14 +65,14 @@ namespace Koi.Views.Celula
 					_id_Celula = this.idCelula,
 					baseUsed = this.baseUsed,
 					sexo = sexo_tmp,
-					estCivil = estcivil_tmp,
+					estCivil = estadoCivil.SelectedIndex,
 					token = this.token,
-					name = name_tmp,
-					telefone = telefone_tmp,
-					batizado = batizado_tmp,
-					encontro = encontro_tmp,
-					data_Nasc = data_nasc_tmp,
-					email = email_tmp
+					name = name.Text.ToUpper (),
+					telefone = telefone.Text,
+					batizado = batizado.IsToggled,
+					encontro = encontro.IsToggled,
+					data_Nasc = data_Nasc.Date,
+					email = email.Text
 				};
 
 				var manager = new RequisitionManager (Models.configPath.UrlServidor + "/membro/insereMembroApp", myMemb);

@@ -27,8 +27,7 @@ namespace Koi.Views.Login
                 //verifica no servidor se versão que o cliente possui é igual ou menor que o configurado no servidor
                 reqVerificaAtualizacoes requisicaoVersao = new reqVerificaAtualizacoes() { version = version};
                 RequisitionManager requisicao = new RequisitionManager(uri, requisicaoVersao);
-                JObject requisicaoRetornoObj = await requisicao.postReq();
-                var parsedReturn = requisicaoRetornoObj;
+                JObject parsedReturn = await requisicao.postReq();
                 if (parsedReturn["needUpdate"].ToObject<bool>())
                 {
                     bool updateConfirmed = await DisplayAlert("Atenção", "Seu aplicativo está desatualizado deseja atualizar?", "Sim", "Não");

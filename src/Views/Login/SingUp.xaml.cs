@@ -84,8 +84,7 @@ namespace Koi.Views.Login
 
 				Models.Util.RequisitionManager reqmanager = new Models.Util.RequisitionManager (Models.configPath.UrlServidor + "/user/createUserApp", novoUsuario);
 
-				JObject jresult = await reqmanager.postReq ();
-				JObject json = jresult;
+				JObject json = await reqmanager.postReq ();
 				bool success = json ["success"].ToObject<bool> ();
 
 

@@ -89,9 +89,8 @@ namespace Koi.Views.Perfil
 					await Navigation.PopModalAsync();
 				}
 			}
-			catch (Exception e)
+			catch (Exception)
 			{
-				_ = e;
 				await DisplayAlert("Falha em realizar alteração", "Verifique sua conexão e tente novamente mais tarde", "Ok");
 			}
 		}
