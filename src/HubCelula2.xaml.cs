@@ -213,41 +213,34 @@ namespace Koi
                 TextColor = OxyColors.White
             };
 
-            //Converte para double
-            DateTime dataAuxCelebracao = datacomeco;
-			DateTime dataAuxCelula = datacomeco1;
-			DateTime dataAuxTadel = datacomeco2;
-			DateTime dataAuxDiscipulado = datacomeco3;
-			DateTime dataAuxDateNow = datacomeco4;
-            
-            int cel = 0, disc = 0, tadl = 0, cele = 0;
+            int presentes1 = 0, presentes2 = 0, presentes3 = 0, presentes4 = 0;
 
             if(nrMembros.Count > 0)
             {
-                cel = nrMembros[0];
+                presentes1 = nrMembros[0];
             }
 
             if (nrMembros.Count > 1)
             {
-                disc = nrMembros[1];
+                presentes2 = nrMembros[1];
             }
 
             if (nrMembros.Count > 2)
             {
-                tadl = nrMembros[2];
+                presentes3 = nrMembros[2];
             }
 
             if (nrMembros.Count > 3)
             {
-                cele = nrMembros[3];
+                presentes4 = nrMembros[3];
             }
 
             var series1 = new List<DataPoint>()
             {
-                new DataPoint (DateTimeAxis.ToDouble(dataAuxCelula), cel), //data inicial, numero de membros
-                new DataPoint (DateTimeAxis.ToDouble(dataAuxTadel), disc),
-                new DataPoint (DateTimeAxis.ToDouble(dataAuxDiscipulado), tadl),
-                new DataPoint (DateTimeAxis.ToDouble(dataAuxDateNow), cele)
+                new DataPoint (DateTimeAxis.ToDouble(datacomeco1), presentes1), //data inicial, numero de membros
+                new DataPoint (DateTimeAxis.ToDouble(datacomeco2), presentes2),
+                new DataPoint (DateTimeAxis.ToDouble(datacomeco3), presentes3),
+                new DataPoint (DateTimeAxis.ToDouble(datacomeco4), presentes4)
             };
 
             //O pacote OxyPlot.Xamarin.Forms possibilia criar gráficos através de interaces gráficas e outros

@@ -101,7 +101,7 @@ namespace Koi.Views.Celula
 
         public async System.Threading.Tasks.Task alteraTrilhoMembro(trilho degrau)
         {
-            reqUpdateTrilhoMembro get = new reqUpdateTrilhoMembro()
+            reqUpdateTrilhoMembro req = new reqUpdateTrilhoMembro()
             {
                 baseUsed = this.baseUsed,
                 _id_Degrau = degrau._id,
@@ -109,7 +109,7 @@ namespace Koi.Views.Celula
                 _id_Membro = this.membro._id,
                 token = this.token
             };
-            RequisitionManager rm = new RequisitionManager(Models.configPath.UrlServidor + "/trilho/updateTrilhoMembro", get);
+            RequisitionManager rm = new RequisitionManager(Models.configPath.UrlServidor + "/trilho/updateTrilhoMembro", req);
 
             try
             {
